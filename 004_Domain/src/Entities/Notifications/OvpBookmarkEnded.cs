@@ -1,0 +1,10 @@
+namespace Domain.Entities.Notifications
+{
+    public class OvpBookmarkEnded
+    {
+        public int BroadcastId { get; set; }
+
+        public int BookmarkId { get; set; }
+
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace Domain.Entities.Notifications
+{
+    public class OvpSpeakerQueueStarted
+    {
+        public int BroadcastId { get; set; }
+
+        public int BookmarkId { get; set; }
+
+        public int SpeakerId { get; set; }
+
+        public DateTime? Started { get; set; }
+    }
+}
