@@ -117,7 +117,7 @@ public static class HostBuilderExtensions {
 			Infrastructure.DependencyInjection.AddInfrastructure(services, @as.Configuration);
 
 			// check if windows service..
-			if (runningContext == RunningContext.Service) {
+			if (runningContext == RunningContext.WindowsService) {
 				Log.Logger.Information("This is a Windows service instance - set up the hosted service!");
 				services.AddSingleton<IHostedService, HostWindowsService>();
 			}
@@ -138,7 +138,7 @@ public static class HostBuilderExtensions {
 	/// Run the application.
 	/// </summary>
 	public static async Task RunApplicationAsync(
-		IHost host,
+		this IHost host,
 		RunningContext runningContext) {
 
 		using var cts = new CancellationTokenSource();
