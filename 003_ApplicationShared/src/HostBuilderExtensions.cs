@@ -156,7 +156,8 @@ public static class HostBuilderExtensions {
 			e.Cancel = true;
 		});
 
-		AppDomain.CurrentDomain.ProcessExit += new EventHandler((sender, e) => {
+		// The host is disposed before the process exits, so the event goes out while it stops.
+		applicationLifetime.ApplicationStopping.Register(() => {
 			ApplicationExiting(host);
 			Thread.Sleep(2000);
 		});

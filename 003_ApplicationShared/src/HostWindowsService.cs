@@ -27,10 +27,14 @@ namespace Application.Shared {
 			await base.StartAsync(cancellationToken);
 		}
 
+		private int stopping;
+
 		public override async Task StopAsync(CancellationToken cancellationToken) {
-			// Stopping the host stops every hosted service, this one included, so StopAsync can be
-			// reached again during the same shutdown.
-			await _host.StopAsync(cancellationToken);
+			// Stopping the host stops every hosted service, this one included, so StopAsync is
+			// reached again during the same shutdown; only the first call stops the host.
+			if (Interlocked.Exchange(ref stopping, 1) == 0) {
+				await _host.StopAsync(cancellationToken);
+			}
 			await base.StopAsync(cancellationToken);
 		}
 

@@ -27,4 +27,6 @@ public class StateService : IStateService
 
         return state;
     }
+
+    public void RemoveState(int broadcastId) => states.TryRemove(broadcastId, out _);
 }

@@ -13,4 +13,7 @@ public interface IStateService
 
     /// <summary>Records the broadcast's new state and returns it.</summary>
     StreamState SetState(int broadcastId, int categoryId, BroadcastState broadcastState);
+
+    /// <summary>Forgets the broadcast.</summary>
+    void RemoveState(int broadcastId);
 }
