@@ -1,0 +1,113 @@
+using System.Diagnostics;
+using System.Net.Http.Json;
+using System.Text.Json.Nodes;
+using Microsoft.Data.Sqlite;
+
+namespace Backend.Tests;
+
+/// <summary>
+/// Both editions started as a user starts them, from a folder of their own, against the stand-in.
+/// </summary>
+public class EditionTests
+{
+    [Theory]
+    [InlineData("002_part", "Application.Console.dll")]
+    [InlineData("005_part", "Application.WindowsService.dll")]
+    public async Task StartsConnectsAndStopsOnSigterm(string project, string dll)
+    {
+        using var standIn = new StandIn();
+        var folder = Install(standIn, project, categories: [1]);
+        using var process = StandIn.Start(Path.Combine(folder, dll), "", folder, Path.Combine(folder, "out.log"));
+
+        var connections = await WaitForConnection(standIn);
+        Assert.Equal("1", (string?)connections[0]!["query"]!["CategoryIds"]);
+        Assert.True(File.Exists(Path.Combine(folder, "appsettings.user.json")));
+        await WaitForLog(folder, "ABS database initialized");
+        using (var db = new SqliteConnection($"Data Source={Path.Combine(folder, "cyvozo.db")}"))
+        {
+            db.Open();
+            using var command = new SqliteCommand("SELECT name FROM sqlite_master WHERE type = 'table' AND name IN ('settings', 'BroadcastStatus', 'BroadcastCameraStatus')", db);
+            using var reader = command.ExecuteReader();
+            var tables = 0;
+            while (reader.Read()) tables++;
+            Assert.Equal(3, tables);
+        }
+
+        Process.Start("kill", $"-TERM {process.Id}")!.WaitForExit();
+        Assert.True(process.WaitForExit(30000));
+        Assert.Equal(0, process.ExitCode);
+        Assert.Contains("ABS is shutting down", File.ReadAllText(Path.Combine(folder, "out.log")));
+    }
+
+    [Fact]
+    public async Task WithoutCategoryDoesNotStart()
+    {
+        using var standIn = new StandIn();
+        var folder = Install(standIn, "002_part", categories: []);
+        using var process = StandIn.Start(Path.Combine(folder, "Application.Console.dll"), "", folder, Path.Combine(folder, "out.log"));
+
+        Assert.True(process.WaitForExit(30000));
+        var log = File.ReadAllText(Path.Combine(folder, "out.log"));
+        Assert.Contains("at least one category must be configured", log);
+        Assert.Contains("Application startup failed", log);
+        Assert.Empty((await standIn.Control.GetFromJsonAsync<JsonArray>("/control/connections"))!);
+    }
+
+    /// <summary>Copies an edition's output to a folder of its own, its settings pointed at the stand-in.</summary>
+    internal static string Install(StandIn standIn, string project, int[] categories)
+    {
+        var source = Path.GetDirectoryName(StandIn.Built(project, "x"))!;
+        var folder = Directory.CreateTempSubdirectory("abs-").FullName;
+        foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            var target = Path.Combine(folder, Path.GetRelativePath(source, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target)!);
+            File.Copy(file, target);
+        }
+
+        foreach (var name in new[] { "appsettings.user.json", "appsettings.json.backup", "cyvozo.db" })
+        {
+            File.Delete(Path.Combine(folder, name));
+        }
+
+        var settings = JsonNode.Parse(File.ReadAllText(Path.Combine(folder, "appsettings.json")))!;
+        foreach (var (key, value) in standIn.Settings.Where(s => !s.Key.Contains("CategoryIds") && !s.Key.Contains("HubApi")))
+        {
+            var path = key.Split(':');
+            var node = settings;
+            foreach (var part in path[..^1]) node = node[part]!;
+            node[path[^1]] = value;
+        }
+
+        settings["ConnectionOptions"]!["CategoryIds"] = new JsonArray(categories.Select(c => (JsonNode)c).ToArray());
+        File.WriteAllText(Path.Combine(folder, "appsettings.json"), settings.ToJsonString());
+        var internalSettings = JsonNode.Parse(File.ReadAllText(Path.Combine(folder, "appsettings.internal.json")))!;
+        internalSettings["ConnectionOptions"]!["HubApi"]!["BaseAddress"] = standIn.BaseAddress;
+        File.WriteAllText(Path.Combine(folder, "appsettings.internal.json"), internalSettings.ToJsonString());
+        return folder;
+    }
+
+    internal static async Task<JsonArray> WaitForConnection(StandIn standIn)
+    {
+        for (var i = 0; i < 150; i++)
+        {
+            var connections = (await standIn.Control.GetFromJsonAsync<JsonArray>("/control/connections"))!;
+            if (connections.Count > 0 && (bool)connections[0]!["streaming"]!)
+            {
+                return connections;
+            }
+
+            await Task.Delay(200);
+        }
+
+        throw new TimeoutException("The backend did not connect to the hub.");
+    }
+
+    internal static async Task WaitForLog(string folder, string text)
+    {
+        for (var i = 0; i < 150 && !File.ReadAllText(Path.Combine(folder, "out.log")).Contains(text); i++)
+        {
+            await Task.Delay(200);
+        }
+    }
+}
