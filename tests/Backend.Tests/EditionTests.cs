@@ -35,6 +35,8 @@ public class EditionTests
 
         Process.Start("kill", $"-TERM {process.Id}")!.WaitForExit();
         Assert.True(process.WaitForExit(30000));
+        // Waits for the rest of the output as well.
+        process.WaitForExit();
         Assert.Equal(0, process.ExitCode);
         Assert.Contains("ABS is shutting down", File.ReadAllText(Path.Combine(folder, "out.log")));
     }
@@ -47,6 +49,7 @@ public class EditionTests
         using var process = StandIn.Start(Path.Combine(folder, "Application.Console.dll"), "", folder, Path.Combine(folder, "out.log"));
 
         Assert.True(process.WaitForExit(30000));
+        process.WaitForExit();
         var log = File.ReadAllText(Path.Combine(folder, "out.log"));
         Assert.Contains("at least one category must be configured", log);
         Assert.Contains("Application startup failed", log);
