@@ -33,12 +33,23 @@ public class EditionTests
             Assert.Equal(3, tables);
         }
 
+        // The start-up handler has refreshed the customer, reported the version and stored the
+        // customer in the settings.
+        var hubApi = await standIn.WaitFor("hubapi", r => r.Count == 2);
+        Assert.Equal(["find-by-hostname", "abs-version"], hubApi.Select(x => (string?)x!["name"]));
+        Assert.Equal("1.0.0.0", (string?)hubApi[1]!["data"]!["absVersion"]);
+        await WaitForLog(folder, "Successfully reported ABS version");
+        var customer = JsonNode.Parse(File.ReadAllText(Path.Combine(folder, "appsettings.json")))!["ConnectionOptions"]!["CustomerInfo"]!;
+        Assert.Equal("6f1c2a4e-3b7d-4c1e-9a55-0d2b7e9f1a01", (string?)customer["CustomerGuid"]);
+
         Process.Start("kill", $"-TERM {process.Id}")!.WaitForExit();
         Assert.True(process.WaitForExit(30000));
         // Waits for the rest of the output as well.
         process.WaitForExit();
         Assert.Equal(0, process.ExitCode);
-        Assert.Contains("ABS is shutting down", File.ReadAllText(Path.Combine(folder, "out.log")));
+        var log = File.ReadAllText(Path.Combine(folder, "out.log"));
+        Assert.Contains("ABS is stopping: stopping background services", log);
+        Assert.Contains("ABS is shutting down", log);
     }
 
     [Fact]

@@ -6,6 +6,7 @@ using System.Text.Json.Nodes;
 using Application.Constants.Shared;
 using Application.Shared;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 
 namespace Backend.Tests;
@@ -18,10 +19,20 @@ public sealed class StandIn : IDisposable
 {
     private readonly Process process;
 
-    public StandIn()
+    /// <param name="seed">Changes to the stand-in's seed data for this test.</param>
+    public StandIn(Action<JsonNode>? seed = null)
     {
         Port = FreePort();
-        process = Start(Built("stubs/ovp-backend", "ovp-backend.dll"), $"--port {Port}", RepoRoot);
+        var seedPath = Built("stubs/ovp-backend", "seed.json");
+        if (seed != null)
+        {
+            var data = JsonNode.Parse(File.ReadAllText(seedPath))!;
+            seed(data);
+            seedPath = Path.GetTempFileName();
+            File.WriteAllText(seedPath, data.ToJsonString());
+        }
+
+        process = Start(Built("stubs/ovp-backend", "ovp-backend.dll"), $"--port {Port} --seed \"{seedPath}\"", RepoRoot);
         Control = new HttpClient { BaseAddress = new Uri(BaseAddress) };
         for (var i = 0; i < 100; i++)
         {
@@ -55,12 +66,21 @@ public sealed class StandIn : IDisposable
         ["CommunicationApi:BaseAddress"] = BaseAddress,
     };
 
-    /// <summary>A backend host as ConfigureCommonServices builds it, pointed at this stand-in.</summary>
-    public IHost Host(Dictionary<string, string?>? more = null) =>
-        Microsoft.Extensions.Hosting.Host.CreateDefaultBuilder()
+    /// <summary>
+    /// A backend host as ConfigureCommonServices builds it, pointed at this stand-in. The hub API,
+    /// which writes the customer into the test's own appsettings.json, is off.
+    /// </summary>
+    public IHost Host(Dictionary<string, string?>? more = null, Action<IServiceCollection>? services = null)
+    {
+        var host = Microsoft.Extensions.Hosting.Host.CreateDefaultBuilder()
             .ConfigureCommonServices(RunningContext.Console)
-            .ConfigureAppConfiguration(c => c.AddInMemoryCollection(Settings.Concat(more ?? new())))
+            .ConfigureAppConfiguration(c => c.AddInMemoryCollection(Settings).AddInMemoryCollection([new("ConnectionOptions:HubApi:Enabled", "false")]).AddInMemoryCollection(more ?? new()))
+            .ConfigureServices(s => services?.Invoke(s))
             .Build();
+        // Quartz keeps its logger in a static; the hosts of earlier tests are gone.
+        Quartz.Logging.LogContext.SetCurrentLogProvider(host.Services.GetRequiredService<Microsoft.Extensions.Logging.ILoggerFactory>());
+        return host;
+    }
 
     public async Task Push(string method, params object[] args) =>
         (await Control.PostAsJsonAsync($"/control/hub/{method}", args)).EnsureSuccessStatusCode();

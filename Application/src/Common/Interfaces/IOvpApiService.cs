@@ -17,6 +17,10 @@ public interface IOvpApiService
 
     Task<IEnumerable<ABSLocationModel>> GetLocationsAsync(CancellationToken cancellationToken);
 
+    Task<ABSCategoryConfigurationModel?> GetCategoryConfigurationAsync(int categoryId, CancellationToken cancellationToken);
+
+    Task<IEnumerable<ABSFileCleanerRuleModel>> GetFileCleanerRulesAsync(int categoryId, CancellationToken cancellationToken);
+
     Task ReportInCameraStatusAsync(ABSCameraMonitorModel cameraStatus, CancellationToken cancellationToken);
 
     Task ReportInStreamerStatusAsync(ABSComputerMonitorModel computerStatus, CancellationToken cancellationToken);

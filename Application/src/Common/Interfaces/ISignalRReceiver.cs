@@ -15,4 +15,7 @@ public interface ISignalRReceiver
     Task<ApplicationResult> SendPongResponseAsync(int categoryId, CancellationToken cancellationToken);
 
     Task<ApplicationResult> SendStreamStateAsync(int categoryId, int broadcastId, StreamState state, CancellationToken cancellationToken);
+
+    /// <summary>Logs the health of the connection.</summary>
+    void LogHealthMetrics();
 }

@@ -1,0 +1,45 @@
+using Application.Common.Interfaces;
+using Domain.Events;
+using MediatR;
+using Microsoft.Extensions.Logging;
+
+namespace Application.Startup;
+
+/// <summary>
+/// Stops the internet access check and the NDI scanner when the backend stops.
+/// </summary>
+public class ApplicationStoppingEventHandler : INotificationHandler<ApplicationStoppingEvent>
+{
+    private readonly IInternetAccessService internetAccessService;
+    private readonly INDICameraService ndiCameraService;
+    private readonly ILogger<ApplicationStoppingEventHandler> logger;
+
+    public ApplicationStoppingEventHandler(IInternetAccessService internetAccessService, INDICameraService ndiCameraService, ILogger<ApplicationStoppingEventHandler> logger)
+    {
+        this.internetAccessService = internetAccessService;
+        this.ndiCameraService = ndiCameraService;
+        this.logger = logger;
+    }
+
+    public async Task Handle(ApplicationStoppingEvent notification, CancellationToken cancellationToken)
+    {
+        logger.LogInformation("ABS is stopping: stopping background services");
+        try
+        {
+            await internetAccessService.StopAsync(cancellationToken);
+        }
+        catch (Exception ex)
+        {
+            logger.LogError(ex, "Stopping the internet access check failed");
+        }
+
+        try
+        {
+            await ndiCameraService.StopNetworkScanner(cancellationToken);
+        }
+        catch (Exception ex)
+        {
+            logger.LogError(ex, "Stopping the NDI network scanner failed");
+        }
+    }
+}
