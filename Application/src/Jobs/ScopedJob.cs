@@ -1,5 +1,6 @@
 using Application.Common.Interfaces;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using Quartz;
 
 namespace Application.Jobs;
@@ -19,7 +20,14 @@ public abstract class ScopedJob<TService> : IJob where TService : notnull
     public async Task Execute(IJobExecutionContext context)
     {
         using var scope = scopeFactory.CreateScope();
-        await Run(scope.ServiceProvider.GetRequiredService<TService>(), context.CancellationToken);
+        try
+        {
+            await Run(scope.ServiceProvider.GetRequiredService<TService>(), context.CancellationToken);
+        }
+        catch (Exception ex)
+        {
+            scope.ServiceProvider.GetRequiredService<ILoggerFactory>().CreateLogger(GetType()).LogError(ex, "Job {Job} failed", GetType().Name);
+        }
     }
 
     protected abstract Task Run(TService service, CancellationToken cancellationToken);
