@@ -125,7 +125,7 @@ public sealed class StandIn : IDisposable
         return process;
     }
 
-    private static int FreePort()
+    public static int FreePort()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();

@@ -129,7 +129,8 @@ namespace Domain.Entities
             // reports the x86 folder.
             var programFiles = System.Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles).Replace("(x86)","").Trim().ToLower();
             var programFilesX86 = System.Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86).ToLower();
-            if (path.Contains(programFilesX86) || path.Contains(programFiles))
+            // A system without these folders reports them empty, and every path contains "".
+            if ((programFilesX86.Length > 0 && path.Contains(programFilesX86)) || (programFiles.Length > 0 && path.Contains(programFiles)))
             {
                 throw new Exception("OBS is not installed in a valid directory. OBS cannot be placed inside the Program Files folder!");
             }

@@ -116,7 +116,11 @@ public class ObsService : IVideoStreamService, IDisposable
         };
 
         obsProcess.Start();
-        obsProcess.WaitForInputIdle();
+        // Only Windows knows when a process's window waits for input.
+        if (System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.Windows))
+        {
+          obsProcess.WaitForInputIdle();
+        }
 
         // WaitForInputIdle only shows the UI is up. The websocket may open later, so this waits
         // for it before connecting.
@@ -142,6 +146,7 @@ public class ObsService : IVideoStreamService, IDisposable
       var obsStreamSource = new ObsStreamSource(obsStreamSourceLogger, mediator, ovpApiService)
       {
         WebsocketUri = websocketUri,
+        Password = options.Obs.WebsocketPassword,
         BroadcastId = streamSource.Broadcast!.Id,
         CategoryId = streamSource.Broadcast!.SectionId,
         ProcessId = obsProcessId,

@@ -17,6 +17,8 @@ public interface IOvpApiService
 
     Task<IEnumerable<ABSLocationModel>> GetLocationsAsync(CancellationToken cancellationToken);
 
+    Task<IEnumerable<Server>> GetServersAsync(CancellationToken cancellationToken);
+
     Task<ABSCategoryConfigurationModel?> GetCategoryConfigurationAsync(int categoryId, CancellationToken cancellationToken);
 
     Task<IEnumerable<ABSFileCleanerRuleModel>> GetFileCleanerRulesAsync(int categoryId, CancellationToken cancellationToken);

@@ -142,6 +142,9 @@ public class Obs
 
     public int WebsocketRetryDelayInSeconds { get; set; }
 
+    /// <summary>The password of the OBS websocket of a camera that requires authentication.</summary>
+    public string WebsocketPassword { get; set; } = string.Empty;
+
     /// <summary>The capture device of every camera that has none of its own.</summary>
     public AudioDevice AudioDevice { get; set; } = new();
 
