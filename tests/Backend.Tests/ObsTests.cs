@@ -26,7 +26,14 @@ public class ObsTests
             obs.Seed(seed);
             seed["broadcasts"]![0]!["cameras"]![1]!["obsWebsocketAuthRequired"] = true;
         });
-        using var host = standIn.Host(new() { ["ConnectionOptions:Obs:WebsocketPassword"] = "secret" });
+        using var host = standIn.Host(new()
+        {
+            ["ConnectionOptions:Obs:WebsocketPassword"] = "secret",
+            // Camera 2's own device is gone; the device of its name takes its place.
+            ["ConnectionOptions:Obs:CameraAudioDevices:Camera 2:PreferredDeviceId"] = "gone",
+            ["ConnectionOptions:Obs:CameraAudioDevices:Camera 2:PreferredDeviceName"] = "Line In",
+            ["ConnectionOptions:Obs:CameraAudioDevices:Camera 2:AutoFixDeviceId"] = "true",
+        });
         var service = (ObsService)host.Services.GetRequiredService<IVideoStreamService>();
 
         await service.InitializeStreamSourcesAsync(await ObsInstalls.StreamSources(host, Broadcast), CancellationToken.None);
@@ -43,7 +50,8 @@ public class ObsTests
             Assert.Equal($"council-cam{camera + 1}", (string?)streamService["key"]);
             Assert.Contains("FPSInt=25", obs.Config(camera, "basic/profiles/ABS/basic.ini"));
             Assert.Contains("RecordWhenStreaming=true", obs.Config(camera, "global.ini"));
-            Assert.Equal("default", (string?)JsonNode.Parse(obs.Config(camera, "basic/scenes/ABS.json"))!["AuxAudioDevice1"]!["settings"]!["device_id"]);
+            Assert.Equal(camera == 0 ? "default" : "{0.0.1.00000000}.{8d1e4c33-5a2b-4f6e-b7c8-1a9d0e2f3b02}",
+                (string?)JsonNode.Parse(obs.Config(camera, "basic/scenes/ABS.json"))!["AuxAudioDevice1"]!["settings"]!["device_id"]);
         }
 
         await service.CloseStreamSourcesAsync(Broadcast, CancellationToken.None);
