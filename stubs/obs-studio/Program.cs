@@ -28,7 +28,7 @@ var fps = int.TryParse(Value(basic, "Video", "FPSInt"), out var f) ? f : 30;
 var bitrate = (int?)encoder["bitrate"] ?? 2500;
 var recordWhenStreaming = Value(global, "BasicWindow", "RecordWhenStreaming") == "true";
 var keepRecording = Value(global, "BasicWindow", "KeepRecordingWhenStreamStops") == "true";
-var recordFolder = Value(basic, "AdvOut", "RecFilePath") ?? root;
+var recordFolder = Value(basic, "AdvOut", "RecFilePath") is { Length: > 0 } folder ? folder : Path.Combine(root, "recordings");
 var recordFormat = Value(basic, "AdvOut", "RecFormat2") ?? "mkv";
 var scenes = (collection["sources"]?.AsArray() ?? []).Where(s => (string?)s!["id"] == "scene").Select(s => (string)s!["name"]!).ToList();
 var state = new State { Scene = (string?)collection["current_program_scene"] ?? scenes.FirstOrDefault() ?? "" };

@@ -28,5 +28,7 @@ public class StateService : IStateService
         return state;
     }
 
+    public IEnumerable<StreamState> GetStates() => states.Values.ToList();
+
     public void RemoveState(int broadcastId) => states.TryRemove(broadcastId, out _);
 }

@@ -14,6 +14,9 @@ public interface IStateService
     /// <summary>Records the broadcast's new state and returns it.</summary>
     StreamState SetState(int broadcastId, int categoryId, BroadcastState broadcastState);
 
+    /// <summary>The states of the broadcasts it knows.</summary>
+    IEnumerable<StreamState> GetStates();
+
     /// <summary>Forgets the broadcast.</summary>
     void RemoveState(int broadcastId);
 }
