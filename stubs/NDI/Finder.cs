@@ -1,22 +1,41 @@
-// Stand-in for the NDI C# wrapper and the NDI runtime (not served here): only the members ABS
-// calls, written from those calls.
+// Stand-in for the NDI C# wrapper and the NDI runtime (not served here): a Finder that reports a
+// few simulated NDI sources, one of them without PTZ. Only the members ABS calls, written from
+// those calls.
 namespace NewTek.NDI;
 
 /// <summary>
-/// Looks for NDI sources on the network and reports each one it finds.
+/// Looks for NDI sources on the network and reports each one it finds, shortly after it starts.
 /// </summary>
 public class Finder : IDisposable
 {
+    /// <summary>The simulated sources on the network.</summary>
+    public static readonly IReadOnlyList<Source> Simulated =
+    [
+        new("CHAMBER (PTZ Camera 1)", new Uri("tcp://127.0.0.1:5961"), true, new IntPtr(1)),
+        new("CHAMBER (PTZ Camera 2)", new Uri("tcp://127.0.0.1:5962"), true, new IntPtr(2)),
+        new("LOBBY (Fixed Camera)", new Uri("tcp://127.0.0.1:5963"), false, new IntPtr(3)),
+    ];
+
+    private readonly CancellationTokenSource cancel = new();
+
     public Finder(bool showLocalSources, string[]? groups, string[]? extraIps)
     {
-        throw new NotImplementedException("Seats, cameras, microphones, NDI and the USB lamp");
+        var token = cancel.Token;
+        Task.Run(async () =>
+        {
+            await Task.Delay(200, token);
+            foreach (var source in Simulated)
+            {
+                SourceFound?.Invoke(this, source);
+            }
+        }, token);
     }
 
     public event EventHandler<Source>? SourceFound;
 
-    public void Cancel() => throw new NotImplementedException("Seats, cameras, microphones, NDI and the USB lamp");
+    public void Cancel() => cancel.Cancel();
 
-    public void Dispose() => throw new NotImplementedException("Seats, cameras, microphones, NDI and the USB lamp");
+    public void Dispose() => cancel.Cancel();
 }
 
 /// <summary>

@@ -41,6 +41,8 @@ public class EditionTests
         await WaitForLog(folder, "Successfully reported ABS version");
         var customer = JsonNode.Parse(File.ReadAllText(Path.Combine(folder, "appsettings.json")))!["ConnectionOptions"]!["CustomerInfo"]!;
         Assert.Equal("6f1c2a4e-3b7d-4c1e-9a55-0d2b7e9f1a01", (string?)customer["CustomerGuid"]);
+        // The host takes the signals over once it runs its services.
+        await WaitForLog(folder, "Screen saver control");
 
         Process.Start("kill", $"-TERM {process.Id}")!.WaitForExit();
         Assert.True(process.WaitForExit(30000));

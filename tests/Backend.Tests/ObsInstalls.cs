@@ -58,7 +58,7 @@ public sealed class ObsInstalls : IDisposable
 
     public async Task WaitFor(int camera, Func<JsonNode, bool> condition, int seconds = 15)
     {
-        for (var i = 0; i < seconds * 5 && !condition(State(camera)); i++)
+        for (var i = 0; i < seconds * 5 && !(File.Exists(Path.Combine(Roots[camera], "state.json")) && condition(State(camera))); i++)
         {
             await Task.Delay(200);
         }

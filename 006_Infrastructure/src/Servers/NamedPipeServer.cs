@@ -1,8 +1,10 @@
 using System.IO.Pipes;
 using Application.Common.Interfaces;
+using Application.Common.Models;
 using Domain.Events;
 using MediatR;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
 
 namespace Infrastructure.Servers;
 
@@ -14,12 +16,14 @@ public class NamedPipeServer : INamedPipeServer
 {
     private readonly ILogger<NamedPipeServer> _logger;
     private readonly IMediator _mediator;
+    private readonly IOptionsMonitor<ConnectionOptions> _options;
     private const string PipeName = "ABSPipeServer"; // Unique pipe name
     
-    public NamedPipeServer(ILogger<NamedPipeServer> logger, IMediator mediator)
+    public NamedPipeServer(ILogger<NamedPipeServer> logger, IMediator mediator, IOptionsMonitor<ConnectionOptions> options)
     {
         _logger = logger;
         _mediator = mediator;
+        _options = options;
     }
     public async Task Start()
     {
@@ -59,9 +63,9 @@ public class NamedPipeServer : INamedPipeServer
                     // These defaults are used whenever the message does not have exactly four
                     // space-separated parts.
                     var broadcastId = 15797;
-                    var uri = "http://192.168.1.177";
+                    var uri = _options.CurrentValue.AutomaticCameraController.CameraController.CameraUri;
                     string cameraPreset = "1";
-                    var microphoneController = "http://192.168.1.219";
+                    var microphoneController = _options.CurrentValue.AutomaticCameraController.AudioController.MicrophoneControllerUri;
                     string microphoneId = "2";
                     
                     var messageParts = message.Split(' ');

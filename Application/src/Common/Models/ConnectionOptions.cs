@@ -122,6 +122,9 @@ public class AutomaticCameraControllerOptions
 public class CameraControllerOptions
 {
     public bool CameraEnabled { get; set; }
+
+    /// <summary>The seat camera that commands from the named pipe move.</summary>
+    public string CameraUri { get; set; } = "http://192.168.1.177";
 }
 
 public class AudioControllerOptions
@@ -129,6 +132,9 @@ public class AudioControllerOptions
     public bool AudioEnabled { get; set; }
 
     public string MicrophoneControllerPassword { get; set; } = string.Empty;
+
+    /// <summary>The microphone controller that commands from the named pipe reach.</summary>
+    public string MicrophoneControllerUri { get; set; } = "http://192.168.1.219";
 }
 
 /// <summary>
