@@ -6,8 +6,10 @@ internal static class ApplicationConfiguration
     {
         // Must run before any form is created, since these settings affect only windows created
         // afterwards.
-        Application.EnableVisualStyles();
-        Application.SetCompatibleTextRenderingDefault(false);
-        Application.SetHighDpiMode(HighDpiMode.SystemAware);
+        System.Windows.Forms.Application.EnableVisualStyles();
+        System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
+#if NET
+        System.Windows.Forms.Application.SetHighDpiMode(HighDpiMode.SystemAware);
+#endif
     }
 }
