@@ -104,6 +104,9 @@ public class ToolTests
         Assert.Equal(11, (int)settings["NdiApi"]!["ScanIntervalMinutes"]!);
         Assert.Equal("av@example.org", (string?)settings["CommunicationApi"]!["DefaultReceiver"]);
         Assert.Equal("TaskWhenAll", (string?)settings["PublisherOptions"]!["Type"]);
+        // What the backend keeps elsewhere is not overwritten.
+        Assert.Null(connection["HubApi"]);
+        Assert.Null(connection["SignalR"]!["HubName"]);
     }
 
     [Fact]

@@ -16,8 +16,8 @@ public class CameraAudioConfiguration : UserControl
     private readonly ILogger<CameraAudioConfiguration>? logger;
     private readonly IOptionsMonitor<ConnectionOptions>? options;
     private readonly AudioDeviceSelector defaultDevice;
-    private readonly CheckBox chkHealthCheck = new() { Text = "Check the device's health", AutoSize = true, Location = new Point(12, 165) };
-    private readonly TableLayoutPanel cameraRows = new() { ColumnCount = 3, AutoScroll = true, Location = new Point(12, 22), Size = new Size(400, 200) };
+    private readonly CheckBox chkHealthCheck = new() { Text = "Check the device's health", AutoSize = true, Location = new Point(12, 158) };
+    private readonly TableLayoutPanel cameraRows = new() { ColumnCount = 3, AutoScroll = true, Location = new Point(12, 20), Size = new Size(400, 160) };
     private List<AudioDeviceItem> devices = new();
 
     public event EventHandler? ConfigurationChanged;
@@ -36,15 +36,15 @@ public class CameraAudioConfiguration : UserControl
         defaultDevice = audioDeviceService == null
             ? new AudioDeviceSelector()
             : new AudioDeviceSelector(audioDeviceService, NullLogger<AudioDeviceSelector>.Instance);
-        defaultDevice.Location = new Point(12, 22);
+        defaultDevice.Location = new Point(12, 16);
         defaultDevice.DeviceSelectionChanged += (s, e) => OnConfigurationChanged();
         chkHealthCheck.CheckedChanged += (s, e) => OnConfigurationChanged();
 
-        var defaultGroup = new GroupBox { Text = "Default capture device", Location = new Point(3, 3), Size = new Size(430, 195) };
+        var defaultGroup = new GroupBox { Text = "Default capture device", Location = new Point(3, 3), Size = new Size(430, 183) };
         defaultGroup.Controls.Add(defaultDevice);
         defaultGroup.Controls.Add(chkHealthCheck);
 
-        var btnAddCamera = new Button { Text = "Add camera", Location = new Point(12, 228), Size = new Size(100, 27) };
+        var btnAddCamera = new Button { Text = "Add camera", Location = new Point(12, 190), Size = new Size(100, 27) };
         btnAddCamera.Click += (s, e) =>
         {
             AddCameraRow(string.Empty, null);
@@ -53,7 +53,7 @@ public class CameraAudioConfiguration : UserControl
         cameraRows.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 150));
         cameraRows.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 200));
         cameraRows.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 40));
-        var cameraGroup = new GroupBox { Text = "Capture device per camera (camera name)", Location = new Point(3, 205), Size = new Size(430, 265) };
+        var cameraGroup = new GroupBox { Text = "Capture device per camera (camera name)", Location = new Point(3, 192), Size = new Size(430, 225) };
         cameraGroup.Controls.Add(cameraRows);
         cameraGroup.Controls.Add(btnAddCamera);
 

@@ -1,3 +1,5 @@
+using System.Text.Json.Serialization;
+
 namespace Application.Common.Models;
 
 /// <summary>
@@ -31,8 +33,12 @@ public class ConnectionOptions
 
     public SignalROptions SignalR { get; set; } = new();
 
+    /// <summary>Internal: from appsettings.internal.json, so the configuration tool does not write it.</summary>
+    [JsonIgnore]
     public HubApiOptions HubApi { get; set; } = new();
 
+    /// <summary>Written by the backend into appsettings.json, so the configuration tool does not write it.</summary>
+    [JsonIgnore]
     public CustomerInfo CustomerInfo { get; set; } = new();
 
     public CheckInternetAccessOptions CheckInternetAccess { get; set; } = new();
@@ -57,6 +63,8 @@ public class SignalROptions
 {
     public string Address { get; set; } = string.Empty;
 
+    /// <summary>Internal: from appsettings.internal.json, so the configuration tool does not write it.</summary>
+    [JsonIgnore]
     public string HubName { get; set; } = string.Empty;
 
     /// <summary>Zero or less retries without end.</summary>
@@ -64,6 +72,7 @@ public class SignalROptions
 
     public int RetryDelayMilliseconds { get; set; }
 
+    [JsonIgnore]
     public int TransportConnectTimeoutSeconds { get; set; }
 }
 
