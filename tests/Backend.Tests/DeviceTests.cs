@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using System.IO.Pipes;
-using System.Text.Json.Nodes;
 using Application.Common.Interfaces;
 using HidLibrary;
 using Microsoft.Extensions.DependencyInjection;
@@ -49,19 +48,11 @@ public class DeviceTests
     {
         using var obs = new ObsInstalls();
         using var standIn = new StandIn(obs.Seed);
-        var folder = EditionTests.Install(standIn, "002_part", categories: [1]);
-        var settings = JsonNode.Parse(File.ReadAllText(Path.Combine(folder, "appsettings.json")))!;
-        foreach (var (key, value) in Automatic)
+        var folder = EditionTests.Install(standIn, "002_part", categories: [1], new(Automatic)
         {
-            var path = key.Split(':');
-            var node = settings;
-            foreach (var part in path[..^1]) node = node[part]!;
-            node[path[^1]] = value == "true" ? true : value == "0" ? 0 : value;
-        }
-
-        settings["ConnectionOptions"]!["AutomaticCameraController"]!["CameraController"]!["CameraUri"] = standIn.BaseAddress;
-        settings["ConnectionOptions"]!["AutomaticCameraController"]!["AudioController"]!["MicrophoneControllerUri"] = standIn.BaseAddress;
-        File.WriteAllText(Path.Combine(folder, "appsettings.json"), settings.ToJsonString());
+            ["ConnectionOptions:AutomaticCameraController:CameraController:CameraUri"] = standIn.BaseAddress,
+            ["ConnectionOptions:AutomaticCameraController:AudioController:MicrophoneControllerUri"] = standIn.BaseAddress,
+        });
         using var process = StandIn.Start(Path.Combine(folder, "Application.Console.dll"), "", folder, Path.Combine(folder, "out.log"));
         try
         {

@@ -69,8 +69,11 @@ public class EditionTests
         Assert.Empty((await standIn.Control.GetFromJsonAsync<JsonArray>("/control/connections"))!);
     }
 
-    /// <summary>Copies an edition's output to a folder of its own, its settings pointed at the stand-in.</summary>
-    internal static string Install(StandIn standIn, string project, int[] categories)
+    /// <summary>
+    /// Copies an edition's output to a folder of its own, its settings pointed at the stand-in and
+    /// changed as more says.
+    /// </summary>
+    internal static string Install(StandIn standIn, string project, int[] categories, Dictionary<string, string?>? more = null)
     {
         var source = Path.GetDirectoryName(StandIn.Built(project, "x"))!;
         var folder = Directory.CreateTempSubdirectory("abs-").FullName;
@@ -87,7 +90,8 @@ public class EditionTests
         }
 
         var settings = JsonNode.Parse(File.ReadAllText(Path.Combine(folder, "appsettings.json")))!;
-        foreach (var (key, value) in standIn.Settings.Where(s => !s.Key.Contains("CategoryIds") && !s.Key.Contains("HubApi")))
+        // Settings bind from strings, so every value is written as one.
+        foreach (var (key, value) in standIn.Settings.Where(s => !s.Key.Contains("CategoryIds") && !s.Key.Contains("HubApi")).Concat(more ?? new()))
         {
             var path = key.Split(':');
             var node = settings;
