@@ -1,3 +1,4 @@
+using Application.Common;
 using Application.Common.Interfaces;
 using Application.Common.Models;
 using Application.Jobs;
@@ -41,13 +42,13 @@ public class ApplicationStartedEventHandler : INotificationHandler<ApplicationSt
     {
         logger.LogInformation("ABS started as {Context}: starting background services", notification.ApplicationContext);
 
-        await Step("hub API", async () =>
+        await logger.Step(async () =>
         {
             await hubApiService.RefreshCustomerInfoAsync(cancellationToken);
             await hubApiService.ReportAbsVersionAsync(cancellationToken);
-        });
+        }, StartUpFailed, "hub API");
 
-        await Step("scheduler", async () =>
+        await logger.Step(async () =>
         {
             await schedulerService.Initialize(cancellationToken);
             await schedulerService.ScheduleJob<ComputerStatusJob>(EveryMinute, cancellationToken);
@@ -59,24 +60,14 @@ public class ApplicationStartedEventHandler : INotificationHandler<ApplicationSt
             {
                 await schedulerService.ScheduleJob<FileCleanerJob>(fileCleaner.Crontab, cancellationToken);
             }
-        });
+        }, StartUpFailed, "scheduler");
 
-        await Step("internet access check", () => internetAccessService.StartAsync(cancellationToken));
-        await Step("NDI network scanner", () => ndiCameraService.StartNetworkScanner(cancellationToken));
+        await logger.Step(() => internetAccessService.StartAsync(cancellationToken), StartUpFailed, "internet access check");
+        await logger.Step(() => ndiCameraService.StartNetworkScanner(cancellationToken), StartUpFailed, "NDI network scanner");
 
         // The pipe server runs for the life of the process.
-        _ = Step("named pipe server", () => namedPipeServer.Start());
+        _ = logger.Step(() => namedPipeServer.Start(), StartUpFailed, "named pipe server");
     }
 
-    private async Task Step(string name, Func<Task> step)
-    {
-        try
-        {
-            await step();
-        }
-        catch (Exception ex)
-        {
-            logger.LogError(ex, "Start-up of the {Step} failed", name);
-        }
-    }
+    private const string StartUpFailed = "Start-up of the {Step} failed";
 }

@@ -1,3 +1,4 @@
+using Application.Common;
 using Application.Common.Interfaces;
 using Domain.Events;
 using MediatR;
@@ -24,22 +25,7 @@ public class ApplicationStoppingEventHandler : INotificationHandler<ApplicationS
     public async Task Handle(ApplicationStoppingEvent notification, CancellationToken cancellationToken)
     {
         logger.LogInformation("ABS is stopping: stopping background services");
-        try
-        {
-            await internetAccessService.StopAsync(cancellationToken);
-        }
-        catch (Exception ex)
-        {
-            logger.LogError(ex, "Stopping the internet access check failed");
-        }
-
-        try
-        {
-            await ndiCameraService.StopNetworkScanner(cancellationToken);
-        }
-        catch (Exception ex)
-        {
-            logger.LogError(ex, "Stopping the NDI network scanner failed");
-        }
+        await logger.Step(() => internetAccessService.StopAsync(cancellationToken), "Stopping the internet access check failed");
+        await logger.Step(() => ndiCameraService.StopNetworkScanner(cancellationToken), "Stopping the NDI network scanner failed");
     }
 }

@@ -1,3 +1,4 @@
+using Application.Common;
 using Application.Common.Interfaces;
 using Domain.Enums;
 using Domain.Events;
@@ -35,24 +36,14 @@ public class StopBroadcastCommandHandler : IRequestHandler<StopBroadcastCommand>
         var broadcast = request.Broadcast;
         await mediator.Publish(new BroadcastStoppingEvent(broadcast), cancellationToken);
         await signalRReceiver.SendState(stateService, broadcast, BroadcastState.Stopping, cancellationToken);
-        await Step("stop the stream", () => videoStreamService.StopStreamAsync(broadcast.Id, cancellationToken));
-        await Step("stop the recording", () => videoStreamService.StopRecordingAsync(broadcast.Id, cancellationToken));
-        await Step("close the stream sources", () => videoStreamService.CloseStreamSourcesAsync(broadcast.Id, cancellationToken));
-        await Step("mark it stopped", () => broadcastMonitorService.MarkBroadcastAsStopped(broadcast.Id, cancellationToken));
+        await logger.Step(() => videoStreamService.StopStreamAsync(broadcast.Id, cancellationToken), StepFailed, broadcast.Id, "stop the stream");
+        await logger.Step(() => videoStreamService.StopRecordingAsync(broadcast.Id, cancellationToken), StepFailed, broadcast.Id, "stop the recording");
+        await logger.Step(() => videoStreamService.CloseStreamSourcesAsync(broadcast.Id, cancellationToken), StepFailed, broadcast.Id, "close the stream sources");
+        await logger.Step(() => broadcastMonitorService.MarkBroadcastAsStopped(broadcast.Id, cancellationToken), StepFailed, broadcast.Id, "mark it stopped");
         await signalRReceiver.SendState(stateService, broadcast, BroadcastState.Idle, cancellationToken);
         await mediator.Publish(new BroadcastStoppedEvent(broadcast), cancellationToken);
         logger.LogInformation("Broadcast {BroadcastId} stopped", broadcast.Id);
-
-        async Task Step(string name, Func<Task> step)
-        {
-            try
-            {
-                await step();
-            }
-            catch (Exception ex)
-            {
-                logger.LogError(ex, "Broadcast {BroadcastId}: could not {Step}", broadcast.Id, name);
-            }
-        }
     }
+
+    private const string StepFailed = "Broadcast {BroadcastId}: could not {Step}";
 }
