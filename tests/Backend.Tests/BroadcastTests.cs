@@ -182,7 +182,6 @@ public class BroadcastTests
     {
         using var scope = host.Services.CreateScope();
         var db = scope.ServiceProvider.GetRequiredService<IDBContext>();
-        await db.EnsureDatabaseCreated();
         db.BroadcastStatus.RemoveRange(db.BroadcastStatus);
         await db.SaveChangesAsync();
     }

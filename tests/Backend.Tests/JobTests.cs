@@ -163,7 +163,6 @@ public class JobTests
     {
         using var scope = host.Services.CreateScope();
         var db = scope.ServiceProvider.GetRequiredService<IDBContext>();
-        await db.EnsureDatabaseCreated();
         if (clear)
         {
             db.BroadcastStatus.RemoveRange(db.BroadcastStatus);

@@ -79,6 +79,12 @@ public sealed class StandIn : IDisposable
             .Build();
         // Quartz keeps its logger in a static; the hosts of earlier tests are gone.
         Quartz.Logging.LogContext.SetCurrentLogProvider(host.Services.GetRequiredService<Microsoft.Extensions.Logging.ILoggerFactory>());
+        // The program creates its database before anything runs.
+        using (var scope = host.Services.CreateScope())
+        {
+            scope.ServiceProvider.GetRequiredService<Application.Common.Interfaces.IDBContext>().EnsureDatabaseCreated().GetAwaiter().GetResult();
+        }
+
         return host;
     }
 
