@@ -60,6 +60,8 @@ public class JobTests
         await using var started = await Started.Start(host);
         await started.Fire(nameof(OsVersionJob));
         await standIn.WaitFor("mail", r => r.Count == 1);
+        // The version is recorded after the mail goes out.
+        for (var i = 0; i < 50 && !await Recorded(host); i++) await Task.Delay(200);
         await started.Fire(nameof(OsVersionJob));
         await Task.Delay(2000);
 
@@ -156,6 +158,12 @@ public class JobTests
         public async Task Fire(string job) => await scheduler.TriggerJob(new JobKey(job));
 
         public async ValueTask DisposeAsync() => await scheduler.Shutdown(true);
+    }
+
+    private static async Task<bool> Recorded(IHost host)
+    {
+        using var scope = host.Services.CreateScope();
+        return await scope.ServiceProvider.GetRequiredService<IDBContext>().Settings.AnyAsync(s => s.Key == "OsVersion");
     }
 
     /// <summary>Runs an action on the backend's database, emptied of broadcasts and settings first.</summary>
