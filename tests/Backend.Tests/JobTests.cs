@@ -10,6 +10,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Quartz;
+using Quartz.Impl.Matchers;
 
 namespace Backend.Tests;
 
@@ -150,9 +151,22 @@ public class JobTests
 
         public static async Task<Started> Start(IHost host)
         {
+            // The jobs run every minute at second 0; the start is kept clear of that.
+            if (DateTime.Now.Second >= 57)
+            {
+                await Task.Delay(TimeSpan.FromSeconds(61 - DateTime.Now.Second));
+            }
+
             await host.Services.GetRequiredService<IMediator>().Publish(new ApplicationStartedEvent { ApplicationContext = RunningContext.Console });
             await host.Services.GetRequiredService<IInternetAccessService>().StopAsync(CancellationToken.None);
-            return new Started(await host.Services.GetRequiredService<ISchedulerFactory>().GetScheduler());
+            var scheduler = await host.Services.GetRequiredService<ISchedulerFactory>().GetScheduler();
+            // The jobs' own schedules wait, so that only the test fires them.
+            foreach (var trigger in await scheduler.GetTriggerKeys(GroupMatcher<TriggerKey>.AnyGroup()))
+            {
+                await scheduler.PauseTrigger(trigger);
+            }
+
+            return new Started(scheduler);
         }
 
         public async Task Fire(string job) => await scheduler.TriggerJob(new JobKey(job));
