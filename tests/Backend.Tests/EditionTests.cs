@@ -125,9 +125,16 @@ public class EditionTests
 
     internal static async Task WaitForLog(string folder, string text)
     {
-        for (var i = 0; i < 150 && !File.ReadAllText(Path.Combine(folder, "out.log")).Contains(text); i++)
+        for (var i = 0; i < 150; i++)
         {
+            if (File.ReadAllText(Path.Combine(folder, "out.log")).Contains(text))
+            {
+                return;
+            }
+
             await Task.Delay(200);
         }
+
+        throw new TimeoutException($"The backend did not log \"{text}\".");
     }
 }

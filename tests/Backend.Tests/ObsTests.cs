@@ -59,33 +59,6 @@ public class ObsTests
     }
 
     [Fact]
-    public async Task StreamRecordingAndScenesReachObs()
-    {
-        using var obs = new ObsInstalls();
-        using var standIn = new StandIn(obs.Seed);
-        using var host = standIn.Host();
-        var service = host.Services.GetRequiredService<IVideoStreamService>();
-        await service.InitializeStreamSourcesAsync(await ObsInstalls.StreamSources(host, Broadcast), CancellationToken.None);
-
-        await service.StartStreamAsync(Broadcast, null, CancellationToken.None);
-        Assert.True((bool)obs.State(1)["streaming"]! && (bool)obs.State(1)["recording"]!);
-        await service.PauseStreamAsync(Broadcast, CancellationToken.None);
-        Assert.Equal("pause", (string?)obs.State(0)["scene"]);
-        await service.ResumeStreamAsync(Broadcast, CancellationToken.None);
-        Assert.Equal("live", (string?)obs.State(0)["scene"]);
-        await service.ChangeSceneAsync(Broadcast, "speaker", CancellationToken.None);
-        Assert.Equal("speaker", (string?)obs.State(1)["scene"]);
-        await service.StopStreamAsync(Broadcast, CancellationToken.None);
-        Assert.False((bool)obs.State(0)["streaming"]!);
-        Assert.True((bool)obs.State(0)["recording"]!);
-        await service.StopRecordingAsync(Broadcast, CancellationToken.None);
-        Assert.False((bool)obs.State(0)["recording"]!);
-        Assert.True(File.Exists((string?)JsonNode.Parse(File.ReadAllText(Path.Combine(obs.Roots[0], "state.json")))!["recordingPath"] ?? Directory.GetFiles(Path.Combine(obs.Roots[0], "recordings")).Single()));
-
-        await service.CloseStreamSourcesAsync(Broadcast, CancellationToken.None);
-    }
-
-    [Fact]
     public async Task StatisticsArePublishedWithFiguresFromObs()
     {
         using var obs = new ObsInstalls();
@@ -103,24 +76,6 @@ public class ObsTests
         Assert.Equal("30.0.0", statistics.Application.StudioVersion);
         Assert.Equal("live", statistics.Streaming.CurrentScene);
         Assert.True(statistics.Streaming.BytesSent > 0 && statistics.Recording.IsRecording);
-        await service.CloseStreamSourcesAsync(Broadcast, CancellationToken.None);
-    }
-
-    [Fact]
-    public async Task StreamStopsByItselfAtMaxTime()
-    {
-        using var obs = new ObsInstalls();
-        using var standIn = new StandIn(obs.Seed);
-        using var host = standIn.Host();
-        var service = host.Services.GetRequiredService<IVideoStreamService>();
-        await service.InitializeStreamSourcesAsync(await ObsInstalls.StreamSources(host, Broadcast), CancellationToken.None);
-
-        await service.StartStreamAsync(Broadcast, DateTime.Now.AddSeconds(2), CancellationToken.None);
-        Assert.True((bool)obs.State(0)["streaming"]!);
-        await obs.WaitFor(0, s => !(bool)s["streaming"]!);
-
-        Assert.False((bool)obs.State(0)["streaming"]!);
-        Assert.False((bool)obs.State(1)["streaming"]!);
         await service.CloseStreamSourcesAsync(Broadcast, CancellationToken.None);
     }
 

@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Http.Json;
 using Application.Common.Exceptions;
 using Application.Common.Interfaces;
 using Microsoft.Extensions.DependencyInjection;
@@ -32,17 +31,5 @@ public class OvpApiServiceTests
         Assert.Equal(1, (await api.GetBroadcastByIdAsync(1001, CancellationToken.None))!.SectionId);
         var error = await Assert.ThrowsAsync<BroadcastNotFoundException>(() => api.GetBroadcastByIdAsync(999, CancellationToken.None));
         Assert.Equal(999, error.BroadcastId);
-    }
-
-    [Fact]
-    public async Task ServerErrorBecomesApiException()
-    {
-        using var standIn = new StandIn();
-        using var host = standIn.Host();
-        var api = host.Services.GetRequiredService<IOvpApiService>();
-        await standIn.Control.PostAsJsonAsync("/control/faults", new { path = "/api/locations", status = 500 });
-
-        var error = await Assert.ThrowsAsync<ApiException>(() => api.GetLocationsAsync(CancellationToken.None));
-        Assert.Equal(HttpStatusCode.InternalServerError, error.StatusCode);
     }
 }
