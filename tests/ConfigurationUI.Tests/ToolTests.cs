@@ -1,5 +1,7 @@
+using System.Reflection;
 using Application.Common.Models;
 using ConfigurationUI.Services;
+using ConfigurationUI.UserControls;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
@@ -69,9 +71,7 @@ public class ToolTests
         {
             using var main = new frmMain(tool.Services());
             main.Show();
-            Tool.Click(main, "btnVerify");
-            var categories = Tool.Find<ListView>(main, "lvCategories");
-            await Tool.Until(() => categories.Items.Count == 2 && Tool.Find<TabPage>(main, "tabPage2").Enabled);
+            await Verify(main);
 
             Tool.Find<TextBox>(main, "txtCacheTimeoutInMinutes").Text = "7";
             Tool.Find<TextBox>(main, "txtWebsocketMaxRetries").Text = "9";
@@ -84,11 +84,25 @@ public class ToolTests
             Tool.Find<CheckBox>(main, "chkEnableInternetCheck").Checked = false;
             Tool.Find<TextBox>(main, "txtDefaultReceiver").Text = "av@example.org";
             Tool.Find<ComboBox>(main, "cboPublisher").Text = "TaskWhenAll";
-            categories.Items.Cast<ListViewItem>().Single(i => i.Text.StartsWith("Planning")).Checked = false;
-            var before = File.Exists(Path.Combine(tool.Folder, "appsettings.user.json")) ? File.GetLastWriteTime(Path.Combine(tool.Folder, "appsettings.user.json")) : DateTime.MinValue;
-            await Task.Delay(1100);
-            Tool.Click(main, "btnSave");
-            await Tool.Until(() => File.GetLastWriteTime(Path.Combine(tool.Folder, "appsettings.user.json")) > before && tool.UserSettings["ConnectionOptions"]!["CacheTimeoutInMinutes"]!.Value<int>() == 7);
+            Tool.Find<ListView>(main, "lvCategories").Items.Cast<ListViewItem>().Single(i => i.Text.StartsWith("Planning")).Checked = false;
+            Tool.Find<TabControl>(main, "tabs").SelectedTab = Tool.Find<TabPage>(main, "tabPage7");
+            var selector = Tool.Find<AudioDeviceSelector>(main, "AudioDeviceSelector");
+            var device = Tool.Find<ComboBox>(selector, "cboAudioDevice");
+            await Tool.Until(() => device.Items.Count > 1);
+            device.SelectedItem = device.Items.OfType<AudioDeviceItem>().Single(d => d.DeviceName.StartsWith("Line In"));
+            selector.Parent!.Controls.OfType<CheckBox>().Single().Checked = true;
+            var cameras = selector.Parent.Parent!.Controls.OfType<GroupBox>().Single(g => g.Controls.OfType<TableLayoutPanel>().Any());
+            cameras.Controls.OfType<Button>().Single().PerformClick();
+            cameras.Controls.OfType<TableLayoutPanel>().Single().Controls.OfType<TextBox>().Single().Text = "Camera 2";
+            var cameraDevice = cameras.Controls.OfType<TableLayoutPanel>().Single().Controls.OfType<ComboBox>().Single();
+            cameraDevice.SelectedItem = cameraDevice.Items.OfType<AudioDeviceItem>().Single(d => d.DeviceName.StartsWith("Line In"));
+            await Save(main);
+
+            // A second save, after the first reloaded the tabs, keeps the audio choice.
+            Tool.Find<TabControl>(main, "tabs").SelectedIndex = 0;
+            await Verify(main);
+            Tool.Find<TextBox>(main, "txtInternetCheck").Text = "3";
+            await Save(main);
         });
 
         var settings = tool.UserSettings;
@@ -104,9 +118,41 @@ public class ToolTests
         Assert.Equal(11, (int)settings["NdiApi"]!["ScanIntervalMinutes"]!);
         Assert.Equal("av@example.org", (string?)settings["CommunicationApi"]!["DefaultReceiver"]);
         Assert.Equal("TaskWhenAll", (string?)settings["PublisherOptions"]!["Type"]);
+        Assert.Equal(3, (int)connection["CheckInternetAccess"]!["CheckEveryMinutes"]!);
+        Assert.Equal("{0.0.1.00000000}.{8d1e4c33-5a2b-4f6e-b7c8-1a9d0e2f3b02}", (string?)connection["Obs"]!["AudioDevice"]!["PreferredDeviceId"]);
+        Assert.True((bool)connection["Obs"]!["AudioDevice"]!["EnableHealthCheck"]!);
+        Assert.Equal("{0.0.1.00000000}.{8d1e4c33-5a2b-4f6e-b7c8-1a9d0e2f3b02}", (string?)connection["Obs"]!["CameraAudioDevices"]!["Camera 2"]!["PreferredDeviceId"]);
         // What the backend keeps elsewhere is not overwritten.
         Assert.Null(connection["HubApi"]);
         Assert.Null(connection["SignalR"]!["HubName"]);
+    }
+
+    /// <summary>
+    /// Verifies once the tabs are loaded, and waits until the customer, categories and locations
+    /// are loaded and Verify has written the settings and taken its new snapshot of the fields,
+    /// which Save is measured against: an edit made before that snapshot would not turn Save on.
+    /// </summary>
+    private static async Task Verify(frmMain main)
+    {
+        var snapshot = typeof(frmMain).GetField("initialValues", BindingFlags.NonPublic | BindingFlags.Instance)!;
+        await Tool.Until(() => Tool.Find<Button>(main, "btnVerify").Enabled);
+        var before = snapshot.GetValue(main);
+        Tool.Click(main, "btnVerify");
+        await Tool.Until(() => snapshot.GetValue(main) != before && !Tool.Find<ProgressBar>(main, "pBar").Visible
+            && Tool.Find<ListView>(main, "lvCategories").Items.Count == 2 && Tool.Find<ListView>(main, "lvLocations").Items.Count == 2);
+    }
+
+    /// <summary>
+    /// Saves once Save is on, and waits until the save has turned it off, which it does once the
+    /// file is written, and has reloaded the tabs (Verify is on again).
+    /// </summary>
+    private static async Task Save(frmMain main)
+    {
+        var save = Tool.Find<Button>(main, "btnSave");
+        await Tool.Until(() => save.Enabled);
+        save.PerformClick();
+        await Tool.Until(() => !save.Enabled);
+        await Tool.Until(() => Tool.Find<Button>(main, "btnVerify").Enabled);
     }
 
     [Fact]
@@ -115,7 +161,7 @@ public class ToolTests
         using var tool = new Tool();
         var services = tool.Services();
         var validation = services.GetRequiredService<AudioDeviceConfigurationService>();
-        var device = services.GetRequiredService<IOptionsMonitor<ConnectionOptions>>().CurrentValue.Obs.AudioDevice;
+        var device = services.GetRequiredService<IOptions<ConnectionOptions>>().Value.Obs.AudioDevice;
 
         Assert.Equal(ValidationSeverity.Warning, (await validation.ValidateCurrentDeviceAsync()).Severity);
         var present = (await validation.GetAudioDeviceItemsAsync())[1];

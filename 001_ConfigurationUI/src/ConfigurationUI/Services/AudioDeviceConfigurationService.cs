@@ -12,15 +12,18 @@ namespace ConfigurationUI.Services;
 public class AudioDeviceConfigurationService
 {
     private readonly IAudioDeviceService audioDeviceService;
-    private readonly IOptionsMonitor<ConnectionOptions> options;
+    private readonly IOptions<ConnectionOptions> options;
     private readonly ILogger<AudioDeviceConfigurationService> logger;
 
-    public AudioDeviceConfigurationService(IAudioDeviceService audioDeviceService, IOptionsMonitor<ConnectionOptions> options, ILogger<AudioDeviceConfigurationService> logger)
+    public AudioDeviceConfigurationService(IAudioDeviceService audioDeviceService, IOptions<ConnectionOptions> options, ILogger<AudioDeviceConfigurationService> logger)
     {
         this.audioDeviceService = audioDeviceService;
         this.options = options;
         this.logger = logger;
     }
+
+    /// <summary>The settings in memory, which the tool shows and saves.</summary>
+    public ConnectionOptions Settings => options.Value;
 
     public async Task<List<AudioDeviceItem>> GetAudioDeviceItemsAsync()
     {
@@ -31,7 +34,7 @@ public class AudioDeviceConfigurationService
     /// <summary>The device the settings name, or null when they name none.</summary>
     public Task<AudioDeviceItem?> GetCurrentSelectedDeviceAsync()
     {
-        var device = options.CurrentValue.Obs.AudioDevice;
+        var device = options.Value.Obs.AudioDevice;
         return Task.FromResult(string.IsNullOrEmpty(device.PreferredDeviceId)
             ? null
             : new AudioDeviceItem(device.PreferredDeviceName, device.PreferredDeviceId, false));
@@ -43,7 +46,7 @@ public class AudioDeviceConfigurationService
     /// </summary>
     public async Task<AudioDeviceValidation> ValidateCurrentDeviceAsync()
     {
-        var device = options.CurrentValue.Obs.AudioDevice;
+        var device = options.Value.Obs.AudioDevice;
         if (string.IsNullOrEmpty(device.PreferredDeviceId))
         {
             return new AudioDeviceValidation(ValidationSeverity.Warning, "No audio device selected: OBS uses the default device.");

@@ -14,7 +14,6 @@ public class CameraAudioConfiguration : UserControl
 {
     private readonly AudioDeviceConfigurationService? audioDeviceService;
     private readonly ILogger<CameraAudioConfiguration>? logger;
-    private readonly IOptionsMonitor<ConnectionOptions>? options;
     private readonly AudioDeviceSelector defaultDevice;
     private readonly CheckBox chkHealthCheck = new() { Text = "Check the device's health", AutoSize = true, Location = new Point(12, 158) };
     private readonly TableLayoutPanel cameraRows = new() { ColumnCount = 3, AutoScroll = true, Location = new Point(12, 20), Size = new Size(400, 160) };
@@ -28,11 +27,12 @@ public class CameraAudioConfiguration : UserControl
     {
     }
 
+    /// <param name="options">Not read: the tab shows the settings in memory that the form saves,
+    /// through the service, not the ones last loaded from the files.</param>
     public CameraAudioConfiguration(AudioDeviceConfigurationService? audioDeviceService, ILogger<CameraAudioConfiguration>? logger, IOptionsMonitor<ConnectionOptions>? options)
     {
         this.audioDeviceService = audioDeviceService;
         this.logger = logger;
-        this.options = options;
         defaultDevice = audioDeviceService == null
             ? new AudioDeviceSelector()
             : new AudioDeviceSelector(audioDeviceService, NullLogger<AudioDeviceSelector>.Instance);
@@ -91,12 +91,12 @@ public class CameraAudioConfiguration : UserControl
     /// <summary>Loads the devices and shows the settings' choices.</summary>
     public async Task InitializeAsync()
     {
-        if (audioDeviceService == null || options == null)
+        if (audioDeviceService == null)
         {
             return;
         }
 
-        var settings = options.CurrentValue.Obs;
+        var settings = audioDeviceService.Settings.Obs;
         defaultDevice.SetAutoFixEnabled(settings.AudioDevice.AutoFixDeviceId);
         defaultDevice.SetFallbackDeviceName(settings.AudioDevice.FallbackDeviceName);
         chkHealthCheck.Checked = settings.AudioDevice.EnableHealthCheck;
