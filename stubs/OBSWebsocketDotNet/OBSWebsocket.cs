@@ -23,8 +23,6 @@ public class OBSWebsocket
     /// <summary>Raised once the server has accepted the client.</summary>
     public event EventHandler? Connected;
 
-    public bool IsConnected => socket?.State == WebSocketState.Open;
-
     /// <summary>
     /// Connects and identifies, with the authentication string when the server asks for one;
     /// Connected is raised when the server has accepted the client. A failure is thrown.
@@ -142,7 +140,7 @@ public class OBSWebsocket
             var status = response["requestStatus"]!;
             if (!(bool)status["result"]!)
             {
-                throw new ErrorResponseException($"{requestType} failed: {(string?)status["comment"]}", (int)status["code"]!);
+                throw new ErrorResponseException($"{requestType} failed: {(string?)status["comment"]}");
             }
 
             return response["responseData"] as JObject ?? new JObject();
@@ -219,10 +217,7 @@ public class OBSWebsocket
 }
 
 /// <summary>OBS answered a request with a failure.</summary>
-public class ErrorResponseException(string message, int errorCode) : Exception(message)
-{
-    public int ErrorCode { get; } = errorCode;
-}
+public class ErrorResponseException(string message) : Exception(message);
 
 public class ObsStats
 {

@@ -1,7 +1,9 @@
 using System.Diagnostics;
 using System.IO.Pipes;
 using Application.Common.Interfaces;
+using Domain.Events;
 using HidLibrary;
+using MediatR;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using NewTek;
@@ -40,6 +42,17 @@ public class DeviceTests
         await obs.WaitFor(1, s => (string?)s["scene"] == "live");
         Assert.Equal("live", (string?)obs.State(1)["scene"]);
         Assert.Equal("mute", (string?)(await standIn.WaitFor("microphone", r => r.Count == 2))[1]!["name"]);
+
+        // A paused broadcast stays on its pause scene; the camera and the microphone still follow.
+        await standIn.Push("pauseBroadcast", 1001);
+        await standIn.WaitFor("hub", r => r.Any(x => x!["data"]!["args"]!.ToJsonString() == "[1,1001,5]"), 30);
+        await host.Services.GetRequiredService<IMediator>().Publish(new SeatActivatedEvent
+        {
+            BroadcastId = 1001, CameraUri = standIn.BaseAddress, CameraPreset = "4", MicrophoneControllerUri = standIn.BaseAddress, MicrophoneId = "5",
+        });
+        Assert.Equal("pause", (string?)obs.State(1)["scene"]);
+        Assert.Equal("4", (string?)(await standIn.Received("camera"))[1]!["data"]);
+        Assert.Equal("unmute", (string?)(await standIn.Received("microphone"))[2]!["name"]);
         await standIn.Push("stopBroadcast", 1001);
     }
 

@@ -2,6 +2,7 @@ using Application.Common.Interfaces;
 using Application.Common.Models;
 using Application.Common.Models.Microphones;
 using Domain.Constants;
+using Domain.Enums;
 using Domain.Events;
 using MediatR;
 using Microsoft.Extensions.Logging;
@@ -12,22 +13,25 @@ namespace Application.Devices;
 /// <summary>
 /// Follows the seat that has the floor, as ConnectionOptions.AutomaticCameraController allows: its
 /// microphone is opened and closed, and its camera is moved to the seat's preset before the
-/// broadcast shows the speaker scene, and the live scene again when the seat is done.
+/// broadcast shows the speaker scene, and the live scene again when the seat is done. Only a
+/// broadcast that is on air switches scenes: a paused one stays on its pause scene.
 /// </summary>
 public class SeatEventHandlers : INotificationHandler<SeatActivatedEvent>, INotificationHandler<SeatDeactivatedEvent>
 {
     private readonly ICameraService cameraService;
     private readonly IMicrophoneService microphoneService;
     private readonly IVideoStreamService videoStreamService;
+    private readonly IStateService stateService;
     private readonly IOptionsMonitor<ConnectionOptions> options;
     private readonly ILogger<SeatEventHandlers> logger;
 
     public SeatEventHandlers(ICameraService cameraService, IMicrophoneService microphoneService, IVideoStreamService videoStreamService,
-        IOptionsMonitor<ConnectionOptions> options, ILogger<SeatEventHandlers> logger)
+        IStateService stateService, IOptionsMonitor<ConnectionOptions> options, ILogger<SeatEventHandlers> logger)
     {
         this.cameraService = cameraService;
         this.microphoneService = microphoneService;
         this.videoStreamService = videoStreamService;
+        this.stateService = stateService;
         this.options = options;
         this.logger = logger;
     }
@@ -51,7 +55,7 @@ public class SeatEventHandlers : INotificationHandler<SeatActivatedEvent>, INoti
             await cameraService.RecallPresetAsync(notification.CameraUri, notification.CameraPreset, cancellationToken);
             // The camera moves before the speaker is shown.
             await Task.Delay(TimeSpan.FromSeconds(Controller.AutomaticCameraChangeDelay), cancellationToken);
-            await videoStreamService.ChangeSceneAsync(notification.BroadcastId, BroadcastStrings.BroadcastSpeakerScene, cancellationToken);
+            await ChangeSceneIfOnAir(notification.BroadcastId, BroadcastStrings.BroadcastSpeakerScene, cancellationToken);
         }
     }
 
@@ -65,7 +69,15 @@ public class SeatEventHandlers : INotificationHandler<SeatActivatedEvent>, INoti
 
         if (CameraOn)
         {
-            await videoStreamService.ChangeSceneAsync(notification.BroadcastId, BroadcastStrings.BroadcastLiveScene, cancellationToken);
+            await ChangeSceneIfOnAir(notification.BroadcastId, BroadcastStrings.BroadcastLiveScene, cancellationToken);
+        }
+    }
+
+    private async Task ChangeSceneIfOnAir(int broadcastId, string sceneName, CancellationToken cancellationToken)
+    {
+        if (stateService.GetState(broadcastId).BroadcastState == BroadcastState.Broadcasting)
+        {
+            await videoStreamService.ChangeSceneAsync(broadcastId, sceneName, cancellationToken);
         }
     }
 
