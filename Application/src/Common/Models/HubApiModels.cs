@@ -1,26 +1,9 @@
 namespace Application.Common.Models;
 
 /// <summary>
-/// The hub API's answer to a customer lookup.
+/// The hub API's answer to a customer lookup: the customer as the settings keep it.
 /// </summary>
-public class CustomerInfoResponse
-{
-    public string CustomerGuid { get; set; } = string.Empty;
-
-    public int CustomerId { get; set; }
-
-    public string? CustomerName { get; set; }
-
-    public string? BaseAddress { get; set; }
-
-    public string? ProductType { get; set; }
-
-    public string? Version { get; set; }
-
-    public string? CountryCode { get; set; }
-
-    public bool IsInternal { get; set; }
-}
+public class CustomerInfoResponse : CustomerInfo;
 
 public class FindCustomerByHostnameRequest
 {
