@@ -1032,8 +1032,11 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
             var isConnected = hubConnection != null && hubConnection.State == ConnectionState.Connected;
             var connectionState = hubConnection?.State.ToString() ?? "Not Initialized";
             // TimeSpan.MaxValue stands for never connected. LogHealthMetrics prints it as "Never"
-            // and leaves it out of the five-minute warning.
-            var timeSinceLastSuccess = lastSuccessfulConnection == DateTime.MinValue
+            // and leaves it out of the five-minute warning. A live connection is a success now,
+            // however long ago it was made.
+            var timeSinceLastSuccess = isConnected
+                ? TimeSpan.Zero
+                : lastSuccessfulConnection == DateTime.MinValue
                 ? TimeSpan.MaxValue // MaxValue indicates never connected
                 : DateTime.Now - lastSuccessfulConnection;
 
@@ -1048,6 +1051,13 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
             var errorRate = totalMessagesReceived > 0
                 ? (double)totalMessagesFailed / totalMessagesReceived * 100
                 : 0;
+
+            // The list is counted under its own lock, as background tasks add to it.
+            int activeBackgroundTasks;
+            lock (backgroundTasksLock)
+            {
+                activeBackgroundTasks = backgroundTasks.Count(t => !t.IsCompleted);
+            }
 
             // ErrorRate is a percentage of all dispatched messages: 3 failed out of 40 gives 7.5.
             // With no messages received it is 0, avoiding a division by zero.
@@ -1066,7 +1076,7 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
                 TotalMessagesReceived = totalMessagesReceived,
                 TotalMessagesFailed = totalMessagesFailed,
                 ErrorRate = errorRate,
-                ActiveBackgroundTasks = backgroundTasks.Count(t => !t.IsCompleted)
+                ActiveBackgroundTasks = activeBackgroundTasks
             };
         }
     }

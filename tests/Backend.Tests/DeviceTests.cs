@@ -73,8 +73,10 @@ public class DeviceTests
         }
         finally
         {
+            // OBS, which a failed step leaves running, holds the output open, so the wait is for
+            // the exit alone.
             Process.Start("kill", $"-TERM {process.Id}")!.WaitForExit();
-            process.WaitForExit();
+            process.WaitForExit(30000);
         }
     }
 
@@ -85,6 +87,8 @@ public class DeviceTests
         await standIn.Push("startBroadcast", 1001);
         await obs.WaitFor(0, s => (bool)s["streaming"]!);
 
+        // A command without its preset, microphone and broadcast moves nothing.
+        Assert.Equal("200 OK: ACTIVATE", await Pipe("ACTIVATE"));
         Assert.Equal("200 OK: ACTIVATE 3 5 1001", await Pipe("ACTIVATE 3 5 1001"));
         await obs.WaitFor(0, s => (string?)s["scene"] == "speaker");
         Assert.Equal("speaker", (string?)obs.State(0)["scene"]);

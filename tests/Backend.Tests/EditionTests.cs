@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Net.Http.Json;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.Data.Sqlite;
 
@@ -52,6 +53,32 @@ public class EditionTests
         var log = File.ReadAllText(Path.Combine(folder, "out.log"));
         Assert.Contains("ABS is stopping: stopping background services", log);
         Assert.Contains("ABS is shutting down", log);
+    }
+
+    [Fact]
+    public async Task CustomerIsWrittenIntoSettingsWithComments()
+    {
+        using var standIn = new StandIn(seed => seed["customerInfo"]!["customerName"] = "The \"Example\" Municipality");
+        var folder = Install(standIn, "002_part", categories: [1]);
+        // A comment, which only the text fallback writes around, and a stored customer that further
+        // settings follow.
+        var path = Path.Combine(folder, "appsettings.json");
+        var text = JsonNode.Parse(File.ReadAllText(path))!.ToJsonString(new() { WriteIndented = true });
+        File.WriteAllText(path, text.Replace("\"ConnectionOptions\": {", "\"ConnectionOptions\": {\n    // from the hub API\n    \"CustomerInfo\": {\n      \"CustomerGuid\": \"\"\n    },"));
+        using var process = StandIn.Start(Path.Combine(folder, "Application.Console.dll"), "", folder, Path.Combine(folder, "out.log"));
+        try
+        {
+            await WaitForLog(folder, "Successfully updated customer info using direct file manipulation");
+        }
+        finally
+        {
+            Process.Start("kill", $"-TERM {process.Id}")!.WaitForExit();
+            process.WaitForExit();
+        }
+
+        var settings = JsonNode.Parse(File.ReadAllText(path), documentOptions: new() { CommentHandling = JsonCommentHandling.Skip })!["ConnectionOptions"]!;
+        Assert.Equal("The \"Example\" Municipality", (string?)settings["CustomerInfo"]!["CustomerName"]);
+        Assert.Equal(standIn.BaseAddress, (string?)settings["BaseAddress"]);
     }
 
     [Fact]

@@ -60,13 +60,13 @@ public class NamedPipeServer : INamedPipeServer
                 {
                     _logger.LogInformation("Received message from pipe client: {Message}", message);
 
-                    // These defaults are used whenever the message does not have exactly four
-                    // space-separated parts.
-                    var broadcastId = 15797;
+                    // A command is carried out only with its three parameters; without them it is
+                    // answered as an unknown command, so no seat of another broadcast is moved.
+                    var broadcastId = 0;
                     var uri = _options.CurrentValue.AutomaticCameraController.CameraController.CameraUri;
-                    string cameraPreset = "1";
+                    string cameraPreset = string.Empty;
                     var microphoneController = _options.CurrentValue.AutomaticCameraController.AudioController.MicrophoneControllerUri;
-                    string microphoneId = "2";
+                    string microphoneId = string.Empty;
                     
                     var messageParts = message.Split(' ');
                     _logger.LogDebug("Parsed message parts: {Parts}", string.Join(", ", messageParts));
@@ -82,7 +82,7 @@ public class NamedPipeServer : INamedPipeServer
 
                     // Only the prefix is checked, so "ACTIVATEX" also matches; the
                     // case-insensitive test uses the current culture.
-                    if (message.StartsWith("ACTIVATE", StringComparison.CurrentCultureIgnoreCase))
+                    if (messageParts.Length == 4 && message.StartsWith("ACTIVATE", StringComparison.CurrentCultureIgnoreCase))
                     {
                         _logger.LogInformation("Processing ACTIVATE command for broadcast {BroadcastId}, camera preset {CameraPreset}", broadcastId, cameraPreset);
 
@@ -95,7 +95,7 @@ public class NamedPipeServer : INamedPipeServer
                             MicrophoneId = microphoneId
                         });
                     }
-                    else if (message.StartsWith("DEACTIVATE", StringComparison.CurrentCultureIgnoreCase))
+                    else if (messageParts.Length == 4 && message.StartsWith("DEACTIVATE", StringComparison.CurrentCultureIgnoreCase))
                     {
                         _logger.LogInformation("Processing DEACTIVATE command for broadcast {BroadcastId}, camera preset {CameraPreset}", broadcastId, cameraPreset);
 

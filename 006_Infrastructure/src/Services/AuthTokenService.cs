@@ -47,7 +47,9 @@ public class AuthTokenService : IAuthTokenService, IDisposable
 
     public async Task<string?> GetTokenAsync(CancellationToken cancellationToken)
     {
-        if (_token?.Expired ?? true)
+        // A local copy, as a settings change may drop the cached token on another thread.
+        var current = _token;
+        if (current?.Expired ?? true)
         {
             var requestContent = new FormUrlEncodedContent(new Dictionary<string, string>
             {
@@ -61,11 +63,11 @@ public class AuthTokenService : IAuthTokenService, IDisposable
                 var token = await response.Content.ReadFromJsonAsync<Token>(cancellationToken);
                 // A null body becomes an empty Token, which counts as expired and returns a null
                 // access token.
-                _token = token ?? new Token();
+                _token = current = token ?? new Token();
             }
         }
 
-        return _token.AccessToken;
+        return current.AccessToken;
     }
 
     #region IDisposable Support

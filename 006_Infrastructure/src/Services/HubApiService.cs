@@ -417,8 +417,8 @@ public class HubApiService : IHubApiService, IDisposable
                 var line = lines[i].Trim();
                 
                 // The first line that has "CustomerInfo" and an opening brace starts the section,
-                // wherever it sits in the file. The section ends at the next line that is exactly
-                // "}" after trimming; a line reading "}," does not end it.
+                // wherever it sits in the file. The section ends at the next line that is "}" or,
+                // when more properties follow it, "}," after trimming.
                 if (line.Contains("\"CustomerInfo\"") && line.Contains("{"))
                 {
                     inCustomerInfo = true;
@@ -427,28 +427,37 @@ public class HubApiService : IHubApiService, IDisposable
                     // Calculate indentation level
                     customerInfoIndent = GetIndentLevel(lines[i]);
                 }
-                else if (inConnectionOptions && line == "}")
+                else if (inConnectionOptions && line.TrimEnd(',') == "}")
                 {
                     customerInfoEnd = i;
                     break;
                 }
             }
             
+            // A section whose closing brace is not on a line of its own, as in a file written on
+            // one line, cannot be replaced line by line, so the file is left as it is.
+            if (inCustomerInfo && customerInfoEnd < 0)
+            {
+                _logger.LogWarning("CustomerInfo in appsettings.json does not end on a line of its own; the file is not changed");
+                return;
+            }
+
             // Create the new CustomerInfo section with correct indentation
             var baseIndent = new string(' ', customerInfoIndent + 2);
             var contentIndent = baseIndent;
             var newCustomerInfoSection = new List<string>
             {
                 new string(' ', customerInfoIndent) + "\"CustomerInfo\": {",
-                $"{contentIndent}\"CustomerGuid\": \"{customerInfo.CustomerGuid}\",",
+                $"{contentIndent}\"CustomerGuid\": {JsonString(customerInfo.CustomerGuid)},",
                 $"{contentIndent}\"CustomerId\": {customerInfo.CustomerId},",
-                $"{contentIndent}\"CustomerName\": \"{customerInfo.CustomerName}\",",
-                $"{contentIndent}\"BaseAddress\": \"{customerInfo.BaseAddress}\",",
-                $"{contentIndent}\"ProductType\": \"{customerInfo.ProductType}\",",
-                $"{contentIndent}\"Version\": \"{customerInfo.Version}\",",
-                $"{contentIndent}\"CountryCode\": \"{customerInfo.CountryCode}\",",
+                $"{contentIndent}\"CustomerName\": {JsonString(customerInfo.CustomerName)},",
+                $"{contentIndent}\"BaseAddress\": {JsonString(customerInfo.BaseAddress)},",
+                $"{contentIndent}\"ProductType\": {JsonString(customerInfo.ProductType)},",
+                $"{contentIndent}\"Version\": {JsonString(customerInfo.Version)},",
+                $"{contentIndent}\"CountryCode\": {JsonString(customerInfo.CountryCode)},",
                 $"{contentIndent}\"IsInternal\": {customerInfo.IsInternal.ToString().ToLower()}",
-                new string(' ', customerInfoIndent) + "}"
+                // The section keeps the comma of the one it replaces.
+                new string(' ', customerInfoIndent) + (customerInfoEnd >= 0 && lines[customerInfoEnd].TrimEnd().EndsWith(",") ? "}," : "}")
             };
             
             // Replace or insert the CustomerInfo section
@@ -490,6 +499,11 @@ public class HubApiService : IHubApiService, IDisposable
         }
     }
     
+    /// <summary>
+    /// A value as a JSON string, quotes and backslashes escaped; null is written as "".
+    /// </summary>
+    private static string JsonString(string? value) => JsonSerializer.Serialize(value ?? string.Empty);
+
     /// <summary>
     /// Gets the indentation level of a line
     /// </summary>
@@ -539,9 +553,10 @@ public class HubApiService : IHubApiService, IDisposable
             var location = assembly.Location;
             if (!string.IsNullOrEmpty(location) && File.Exists(location))
             {
-                // File creation time is local time, while the fallbacks are UTC. In a single-file
+                // The last write time is the build's and survives a copy, which sets a new
+                // creation time; it is read in UTC, as the fallbacks are. In a single-file
                 // publish, Location is empty, so UtcNow is used.
-                return System.IO.File.GetCreationTime(location);
+                return System.IO.File.GetLastWriteTimeUtc(location);
             }
             return DateTime.UtcNow;
         }
