@@ -18,6 +18,11 @@ namespace Infrastructure.NDI.Services
         private Finder? ndiScanner;
         private readonly HashSet<Source> ndiSources = new();
         private readonly HashSet<Source> ndiSourcesFoundLastScan = new();
+        /// <summary>
+        /// Guards both source sets: the finder's callback, the scan timer and the commands reach
+        /// them from different threads.
+        /// </summary>
+        private readonly object sourcesLock = new();
         private System.Threading.Timer? scanTimer;
         private readonly TimeSpan scanDuration;
         private readonly TimeSpan scanInterval;
@@ -72,7 +77,15 @@ namespace Infrastructure.NDI.Services
                 // Start periodic scanning immediately (no delay)
                 scanTimer = new System.Threading.Timer(async _ =>
                 {
-                    await ExecuteScan(cancellationToken);
+                    try
+                    {
+                        await ExecuteScan(cancellationToken);
+                    }
+                    catch (OperationCanceledException)
+                    {
+                        // Cancelled, as at shutdown: the scan ends without its removal pass.
+                        logger.LogDebug("NDI network scan cancelled");
+                    }
                 }, null, TimeSpan.Zero, scanInterval);
             }
             else
@@ -101,7 +114,10 @@ namespace Infrastructure.NDI.Services
             logger.LogInformation("Starting NDI network scan for {Duration} minutes", scanDuration.TotalMinutes);
 
             // Clear previous scan results
-            ndiSourcesFoundLastScan.Clear();
+            lock (sourcesLock)
+            {
+                ndiSourcesFoundLastScan.Clear();
+            }
 
             // Create new finder and start scanning
             ndiScanner = new Finder(true, null, null);
@@ -119,7 +135,11 @@ namespace Infrastructure.NDI.Services
 
             // Only sources seen by a scan and not yet removed can be commanded. A camera that
             // missed the last scan is not found here until it is rediscovered.
-            var source = ndiSources.FirstOrDefault(source => source.Uri == presetCommand.Uri);
+            Source? source;
+            lock (sourcesLock)
+            {
+                source = ndiSources.FirstOrDefault(source => source.Uri == presetCommand.Uri);
+            }
             if (source == null)
             {
                 logger.LogWarning("Cannot recall preset - NDI source {Uri} not found in discovered sources ({SourceCount} total)",
@@ -146,7 +166,11 @@ namespace Infrastructure.NDI.Services
             logger.LogDebug("Attempting to send PTZ command to NDI source {Uri}: Pan={Pan}, Tilt={Tilt}, Zoom={Zoom}",
                 ptzCommand.Uri, ptzCommand.Pan, ptzCommand.Tilt, ptzCommand.Zoom);
 
-            var source = ndiSources.FirstOrDefault(source => source.Uri == ptzCommand.Uri);
+            Source? source;
+            lock (sourcesLock)
+            {
+                source = ndiSources.FirstOrDefault(source => source.Uri == ptzCommand.Uri);
+            }
             if (source == null)
             {
                 logger.LogWarning("Cannot send PTZ command - NDI source {Uri} not found in discovered sources ({SourceCount} total)",
@@ -207,7 +231,11 @@ namespace Infrastructure.NDI.Services
                 ndiScanner = null;
 
                 // Find sources that disappeared since last scan
-                var sourcesToRemove = ndiSources.Where(source => !ndiSourcesFoundLastScan.Contains(source)).ToList();
+                List<Source> sourcesToRemove;
+                lock (sourcesLock)
+                {
+                    sourcesToRemove = ndiSources.Where(source => !ndiSourcesFoundLastScan.Contains(source)).ToList();
+                }
                 
                 if (sourcesToRemove.Count > 0)
                 {
@@ -222,7 +250,10 @@ namespace Infrastructure.NDI.Services
                 }
 
                 // Update the main sources collection
-                ndiSources.RemoveWhere(source => sourcesToRemove.Contains(source));
+                lock (sourcesLock)
+                {
+                    ndiSources.RemoveWhere(source => sourcesToRemove.Contains(source));
+                }
 
                 // Only an empty scan with nothing dropped reaches here; an empty scan with tracked
                 // sources has already reported them all as disconnected.
@@ -241,7 +272,13 @@ namespace Infrastructure.NDI.Services
         private async Task NDICameraFound(object? sender, Source e)
         {
             // Track if this is a new discovery
-            if (ndiSources.Add(e))
+            bool added;
+            lock (sourcesLock)
+            {
+                added = ndiSources.Add(e);
+            }
+
+            if (added)
             {
                 logger.LogInformation("Discovered new NDI camera: '{Name}' at {Uri} (PTZ support: {SupportsPTZ})",
                     e.Name, e.Uri, e.SupportsPTZ);
@@ -253,7 +290,10 @@ namespace Infrastructure.NDI.Services
             }
 
             // Always record that we saw this source in the current scan
-            ndiSourcesFoundLastScan.Add(e);
+            lock (sourcesLock)
+            {
+                ndiSourcesFoundLastScan.Add(e);
+            }
         }
 
         /// <summary>

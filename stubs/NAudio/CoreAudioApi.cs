@@ -30,7 +30,7 @@ public enum Role
 /// <summary>
 /// An audio endpoint.
 /// </summary>
-public class MMDevice
+public class MMDevice : IDisposable
 {
     internal MMDevice(string id, string friendlyName, DataFlow dataFlow)
     {
@@ -44,6 +44,11 @@ public class MMDevice
     public string FriendlyName { get; }
 
     public DataFlow DataFlow { get; }
+
+    /// <summary>A simulated endpoint holds no handle, so there is nothing to release.</summary>
+    public void Dispose()
+    {
+    }
 }
 
 /// <summary>

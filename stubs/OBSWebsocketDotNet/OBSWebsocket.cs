@@ -23,13 +23,26 @@ public class OBSWebsocket
     /// <summary>Raised once the server has accepted the client.</summary>
     public event EventHandler? Connected;
 
+    /// <summary>Raised when a connection attempt fails, with the reason.</summary>
+    public event EventHandler<ObsDisconnectionInfo>? Disconnected;
+
     /// <summary>
     /// Connects and identifies, with the authentication string when the server asks for one;
-    /// Connected is raised when the server has accepted the client. A failure is thrown.
+    /// Connected is raised when the server has accepted the client. A failure is not thrown: it
+    /// raises Disconnected, as the package does.
     /// </summary>
     public void ConnectAsync(string url, string password)
     {
-        ConnectCore(url, password).GetAwaiter().GetResult();
+        try
+        {
+            ConnectCore(url, password).GetAwaiter().GetResult();
+        }
+        catch (Exception ex)
+        {
+            Disconnected?.Invoke(this, new ObsDisconnectionInfo { DisconnectReason = ex.Message });
+            return;
+        }
+
         Connected?.Invoke(this, EventArgs.Empty);
     }
 
@@ -253,4 +266,9 @@ public class OutputStatus
 public class RecordingStatus
 {
     public bool IsRecording { get; set; }
+}
+
+public class ObsDisconnectionInfo
+{
+    public string DisconnectReason { get; set; } = string.Empty;
 }

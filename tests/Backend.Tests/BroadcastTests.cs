@@ -40,6 +40,22 @@ public class BroadcastTests
     }
 
     [Fact]
+    public async Task StatusOfBothCamerasInOneBatchIsOneBroadcast()
+    {
+        using var standIn = new StandIn();
+        using var host = standIn.Host();
+        await ClearDatabase(host);
+
+        await host.Services.GetRequiredService<IBroadcastMonitorService>().StoreBroadcastStatusBatch(
+            [new() { BroadcastId = 1001, CategoryId = 1, Pubpoint = "council-cam1" }, new() { BroadcastId = 1001, CategoryId = 1, Pubpoint = "council-cam2" }],
+            CancellationToken.None);
+
+        using var scope = host.Services.CreateScope();
+        var status = await scope.ServiceProvider.GetRequiredService<IDBContext>().BroadcastStatus.Include(s => s.BroadcastCameraStatus).SingleAsync();
+        Assert.Equal(["council-cam1", "council-cam2"], status.BroadcastCameraStatus.Select(c => c.Pubpoint).Order());
+    }
+
+    [Fact]
     public async Task PauseAndResume()
     {
         using var obs = new ObsInstalls();

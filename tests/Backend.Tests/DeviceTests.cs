@@ -123,7 +123,8 @@ public class DeviceTests
         using var standIn = new StandIn();
         using var host = standIn.Host(new() { ["NDIApi:Enabled"] = "true" });
         await host.Services.GetRequiredService<ISignalRService>().ConnectAsync();
-        await host.Services.GetRequiredService<INDICameraService>().StartNetworkScanner(CancellationToken.None);
+        using var scan = new CancellationTokenSource();
+        await host.Services.GetRequiredService<INDICameraService>().StartNetworkScanner(scan.Token);
         await Task.Delay(1000);
         var before = NDIlib.Calls.Count;
 
@@ -137,6 +138,11 @@ public class DeviceTests
         Assert.Equal(
             ["CHAMBER (PTZ Camera 1): recall preset 3 at speed 0.5", "CHAMBER (PTZ Camera 2): pan 0.25 tilt -0.5", "CHAMBER (PTZ Camera 2): zoom 0.75"],
             NDIlib.Calls.Skip(before).Order());
+
+        // A scan cancelled while it runs, as at shutdown, ends quietly rather than ending the
+        // process.
+        scan.Cancel();
+        await Task.Delay(500);
     }
 
     [Fact]

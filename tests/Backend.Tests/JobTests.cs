@@ -29,7 +29,7 @@ public class JobTests
             db.BroadcastStatus.Add(new BroadcastStatus
             {
                 BroadcastId = 1001, CategoryId = 1, CpuUsage = 12, BroadcastStarted = DateTime.Now,
-                BroadcastCameraStatus = [new BroadcastCameraStatus { Pubpoint = "council-cam1", CameraId = 11, IsStreaming = true, StreamBytesSent = 4096 }]
+                BroadcastCameraStatus = [new BroadcastCameraStatus { Pubpoint = "council-cam1", CameraId = 11, IsStreaming = true, StreamBytesSent = 4096000, StreamDuration = 8000 }]
             });
             await db.SaveChangesAsync();
         });
@@ -44,6 +44,9 @@ public class JobTests
         Assert.Equal(12, (int)computer["cpuUsed"]!);
         Assert.Equal("council-cam1", (string?)camera["pubPoint"]);
         Assert.Equal(1001, (int)camera["broadcastId"]!);
+        // 4,096,000 bytes in 8 seconds.
+        Assert.Equal(512000, (int)camera["bytesPerSecond"]!);
+        Assert.Equal(4000, (int)camera["kbitPerSecond"]!);
     }
 
     [Fact]

@@ -4,8 +4,10 @@ using Application.Common.Interfaces;
 using Domain.Entities;
 using Domain.Events;
 using Infrastructure.ObsController.Interfaces;
+using Infrastructure.ObsController.Models;
 using Infrastructure.ObsController.Service;
 using MediatR;
+using OBSWebsocketDotNet;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Backend.Tests;
@@ -109,6 +111,15 @@ public class ObsTests
             await host.Services.GetRequiredService<IVideoStreamService>().InitializeStreamSourcesAsync(await ObsInstalls.StreamSources(host, Broadcast), CancellationToken.None));
 
         Assert.Equal("OBSFilename is not set for the camera.", error.Message);
+    }
+
+    [Fact]
+    public async Task ConnectToAnObsThatIsNotThereFails()
+    {
+        var connect = new ObsConnector(new OBSWebsocket()).ConnectAsync($"ws://127.0.0.1:{StandIn.FreePort()}", "");
+
+        var error = await Assert.ThrowsAsync<InvalidOperationException>(() => connect.WaitAsync(TimeSpan.FromSeconds(10)));
+        Assert.StartsWith("Connecting to OBS failed", error.Message);
     }
 
     private sealed class StatusProbe : INotificationHandler<BroadcastStatusEvent>

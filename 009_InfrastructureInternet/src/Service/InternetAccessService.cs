@@ -22,6 +22,7 @@ public class InternetAccessService : IInternetAccessService, IDisposable
     private bool _disposed;
     private int _consecutiveFailures;
     private DateTime? _lastErrorLoggedAt;
+    private int _checkRunning;
     private const int MaxRetries = 3;
     private const int MinSecondsBetweenErrorLogs = 60;
 
@@ -66,8 +67,15 @@ public class InternetAccessService : IInternetAccessService, IDisposable
 
     private void CheckInternetAccess(object? state)
     {
-        // The timer callback cannot await, so the check runs as a detached task; its exceptions
-        // are not observed, and a slow check can overlap the next tick.
+        // A tick that comes while a slow check still runs is passed over, so checks never overlap
+        // on the counters below.
+        if (Interlocked.Exchange(ref _checkRunning, 1) == 1)
+        {
+            return;
+        }
+
+        // The timer callback cannot await, so the check runs as a detached task; what it throws,
+        // a notification handler's failure among them, is logged when it ends.
         _ = Task.Run(async () =>
         {
             var isAccessible = false;
@@ -87,12 +95,12 @@ public class InternetAccessService : IInternetAccessService, IDisposable
 
                     var response = await _httpClient.GetAsync(checkAddress);
 
-                    // Reset happens before logging, so the logged count always reads 1.
+                    // Every tenth attempt is logged with its number, then the count starts again.
                     if (_internalCount == 10)
                     {
-                        _internalCount = 1;
                         _logger.LogDebug("Internet connectivity check #{Count} to {Address} - HTTP {StatusCode}",
                             _internalCount, checkAddress, (int)response.StatusCode);
+                        _internalCount = 1;
                     }
 
                     if (response.IsSuccessStatusCode)
@@ -193,6 +201,14 @@ public class InternetAccessService : IInternetAccessService, IDisposable
                 // subscribers see each failure.
                 await _mediator.Publish(new InternetAccessLostEvent());
             }
+        }).ContinueWith(check =>
+        {
+            if (check.IsFaulted)
+            {
+                _logger.LogError(check.Exception, "Internet access check failed");
+            }
+
+            Interlocked.Exchange(ref _checkRunning, 0);
         });
     }
 

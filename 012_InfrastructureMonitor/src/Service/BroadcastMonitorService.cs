@@ -67,12 +67,14 @@ public class BroadcastMonitorService : IBroadcastMonitorService
             var context = scope.ServiceProvider.GetRequiredService<IDBContext>();
 
 
-            // Rows added earlier in this loop are not yet saved, so a second item for the same new
-            // broadcast is looked up in the database, misses, and creates a second broadcast row.
+            // Rows added earlier in this loop are not yet saved, so a broadcast is first looked
+            // up among the context's own rows; a second item for the same new broadcast then
+            // finds the row the first one added.
             foreach (var streamStatistics in streamStatisticsList)
             {
                 // Find or create BroadcastStatus
-                var broadcast = await context.BroadcastStatus.Include(bs => bs.BroadcastCameraStatus)
+                var broadcast = context.BroadcastStatus.Local.FirstOrDefault(b => b.BroadcastId == streamStatistics.BroadcastId && b.BroadcastEnded == null)
+                    ?? await context.BroadcastStatus.Include(bs => bs.BroadcastCameraStatus)
                     .FirstOrDefaultAsync(b => b.BroadcastId == streamStatistics.BroadcastId && b.BroadcastEnded == null, cancellationToken);
 
                 if (broadcast == null)

@@ -52,14 +52,16 @@ public class CameraMonitorService : ICameraMonitorService
         {
             try
             {
-                // The int casts truncate, and values above int.MaxValue wrap when not in a checked
-                // context.
+                // The rates are averages over the stream so far: StreamDuration is in milliseconds,
+                // as OBS reports it. The int casts truncate, and values above int.MaxValue wrap
+                // when not in a checked context.
+                var bytesPerSecond = camera.StreamDuration > 0 ? camera.StreamBytesSent * 1000 / camera.StreamDuration : 0;
                 var ToSend = new ABSCameraMonitorModel()
                 {
                     BroadcastId = status.BroadcastId,
                     BroadcastStarted = status.BroadcastStarted,
                     BroadcastEnded = status.BroadcastEnded,
-                    BytesPerSecond = (int)camera.StreamBytesSent,
+                    BytesPerSecond = (int)bytesPerSecond,
                     CurrentSceneName = camera.CurrentScene,
                     DroppedFrames = (int)camera.StreamSkippedFrames,
                     FPS = (int)status.FPS,
@@ -71,15 +73,13 @@ public class CameraMonitorService : ICameraMonitorService
                     PluginVersion = status.PluginVersion,
                     LastReported = DateTime.Now,
                     CameraId = camera.CameraId,
-                    KbitPerSecond = (int)camera.StreamBytesSent / 1024 * 8,
+                    KbitPerSecond = (int)(bytesPerSecond * 8 / 1024),
                     PubPoint = camera.Pubpoint,
                     TotalFrames = (int)camera.StreamTotalFrames,
                     TotalStreamTime = (int)camera.StreamDuration
                 };
 
-                // KbitPerSecond in the model divides before multiplying, so 3000 bytes gives 3000
-                // / 1024 = 2, times 8 = 16, not 23.4. The cast applies before the division, and
-                // the value comes from total bytes sent, not a per-second rate.
+                // KbitPerSecond multiplies before dividing, so 3000 bytes a second gives 23.
                 await apiService.ReportInCameraStatusAsync(ToSend, cancellationToken);
                 logger.LogDebug(
                     "Camera status for {Pubpoint} successfully reported (Streaming: {IsStreaming}, Recording: {IsRecording}, FPS: {FPS})", 

@@ -51,7 +51,8 @@ namespace Infrastructure.Monitor.Service
             // This lookup runs before the try block, so a resolution failure here reaches the
             // caller instead of being logged and swallowed.
             var hostEntry = Dns.GetHostEntry(dnsHostname);
-            var ip = hostEntry.HostName;
+            // The machine's first IPv4 address, loopback when it has none.
+            var ip = hostEntry.AddressList.FirstOrDefault(a => a.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)?.ToString() ?? "127.0.0.1";
 
             logger.LogTrace("Checking for active broadcast to report computer status");
 
@@ -82,7 +83,7 @@ namespace Infrastructure.Monitor.Service
                         UptimeHours = uptime.Hours,
                         UptimeMinutes = uptime.Minutes,
                         UptimeSconds = uptime.Seconds,
-                        IPInternal = "127.0.0.1",
+                        IPInternal = ip,
                         SourceServer = "hub.streaming.example",
                         SystemDomain = "streaming.example",
                         SystemUsername = "operator"

@@ -14,17 +14,18 @@ namespace Infrastructure.ObsController.Models
 
         public ObsConnector(OBSWebsocket obs)
         {
-            this.obs = obs;
+            this.obs = obs ?? throw new ArgumentNullException(nameof(obs));
         }
 
         /// <summary>
-        /// Completes only when the Connected event fires. An exception thrown while starting the
-        /// connection is rethrown to the caller.
+        /// Completes when the Connected event fires. A failed attempt, which the socket reports
+        /// through Disconnected, and an exception thrown while starting the connection are thrown
+        /// to the caller.
         /// </summary>
         public async Task ConnectAsync(string url, string password)
         {
-            // This task is completed only by the Connected handler, so awaiting it waits for the
-            // socket's confirmation.
+            // This task is completed by the Connected or the Disconnected handler, so awaiting it
+            // waits for the socket's answer.
             var tcs = new TaskCompletionSource<bool>();
 
 
@@ -35,9 +36,9 @@ namespace Infrastructure.ObsController.Models
                 // Registrera en händelsehanterare som slutför uppgiften när anslutningen görs
 
                 EventHandler handler = null;
+                EventHandler<ObsDisconnectionInfo> failed = null;
 
-                // The handler unsubscribes itself, so it completes the task at most once.
-                // SetResult would throw on a second completion.
+                // Each handler unsubscribes both, so the task is completed at most once.
                 handler = (sender, e) =>
 
                 {
@@ -47,16 +48,25 @@ namespace Infrastructure.ObsController.Models
                     {
 
                         obs.Connected -= handler; // Ta bort händelsehanteraren innan det signaleras att anslutningen är klar
+                        obs.Disconnected -= failed;
 
-                        tcs.SetResult(true); // Signalera att uppgiften är klar
+                        tcs.TrySetResult(true); // Signalera att uppgiften är klar
 
                     }
 
                 };
 
+                failed = (sender, e) =>
+                {
+                    obs.Connected -= handler;
+                    obs.Disconnected -= failed;
+                    tcs.TrySetException(new InvalidOperationException("Connecting to OBS failed: " + e.DisconnectReason));
+                };
+
                 // The handler is subscribed before connecting so that a Connected event raised
                 // quickly is not missed.
                 obs.Connected += handler;
+                obs.Disconnected += failed;
 
             }
 
@@ -85,7 +95,7 @@ namespace Infrastructure.ObsController.Models
 
                 // Sätt uppgiftens resultat till felet som uppstått
 
-                tcs.SetException(ex);
+                tcs.TrySetException(ex);
 
 
 

@@ -51,7 +51,12 @@ public class AudioDeviceService : IAudioDeviceService
                 }
                 catch (Exception ex)
                 {
-                    logger.LogWarning(ex, "Failed to process audio device: {DeviceName}", device.FriendlyName);
+                    // The name is not read again here: it may be what failed.
+                    logger.LogWarning(ex, "Failed to process an audio device");
+                }
+                finally
+                {
+                    device.Dispose();
                 }
             }
 
@@ -124,7 +129,7 @@ public class AudioDeviceService : IAudioDeviceService
             using var enumerator = new MMDeviceEnumerator();
             // Looks up the default capture device for the multimedia role; when none exists the
             // call throws and null is returned.
-            var defaultAudioDevice = enumerator.GetDefaultAudioEndpoint(DataFlow.Capture, Role.Multimedia);
+            using var defaultAudioDevice = enumerator.GetDefaultAudioEndpoint(DataFlow.Capture, Role.Multimedia);
 
             if (defaultAudioDevice != null)
             {
@@ -160,7 +165,7 @@ public class AudioDeviceService : IAudioDeviceService
         {
             // Queried again for each device; any failure, including no default device, marks the
             // device as not default.
-            var defaultDevice = enumerator.GetDefaultAudioEndpoint(DataFlow.Capture, Role.Multimedia);
+            using var defaultDevice = enumerator.GetDefaultAudioEndpoint(DataFlow.Capture, Role.Multimedia);
             return defaultDevice.ID == device.ID;
         }
         catch

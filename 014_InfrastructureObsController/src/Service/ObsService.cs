@@ -155,8 +155,8 @@ public class ObsService : IVideoStreamService, IDisposable
         CameraId = streamSource.Camera!.Id
       };
 
-      // A failed connect is logged, not thrown. The source is not added, Initialized stays false,
-      // and the loop goes on. The exceptions above, by contrast, abort the loop and keep the
+      // A failed connect is logged, not thrown. The source is not added but released,
+      // Initialized stays false, and the loop goes on. The exceptions above, by contrast, abort the loop and keep the
       // sources already added.
       if (await obsStreamSource.Connect(options.Obs.WebsocketMaxRetries, options.Obs.WebsocketRetryDelayInSeconds))
       {
@@ -170,6 +170,16 @@ public class ObsService : IVideoStreamService, IDisposable
       else
       {
         logger.LogError("Stream source {StreamSourceName} failed to initialize.", streamSource.Name);
+        // An OBS started here is ended with its source, so no later run finds it without its
+        // configuration; one that was already running is left to run.
+        if (isWSAvailable)
+        {
+          obsStreamSource.Dispose();
+        }
+        else
+        {
+          await obsStreamSource.Close();
+        }
       }
     }
   }

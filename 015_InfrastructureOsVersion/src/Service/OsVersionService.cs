@@ -42,11 +42,10 @@ namespace Infrastructure.OsVersion.Service
         /// <param name="emailSender">Email sender for notifications</param>
         public OsVersionService(ILogger<OsVersionService> logger, IDBContext context, ISignalRReceiver signalRReceiver, IOvpApiService ovpApiService, IOptionsMonitor<ConnectionOptions> optionsMonitor, IEmailSender emailSender)
         {
-            // Subscribing before reading CurrentValue means a change arriving between these two
-            // lines is not lost.
-            optionsChangedListener = optionsMonitor.OnChange(OptionsChanged);
+            // OptionsChanged reads options and logger, so both are set before it is subscribed.
             options = optionsMonitor.CurrentValue;
             this.logger = logger;
+            optionsChangedListener = optionsMonitor.OnChange(OptionsChanged);
             this.context = context;
             this.signalRReceiver = signalRReceiver;
             this.ovpApiService = ovpApiService;

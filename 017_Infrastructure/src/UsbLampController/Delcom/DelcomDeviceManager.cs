@@ -156,8 +156,8 @@ namespace Infrastructure.UsbLampController.Delcom
 
                 byte[] command = StructureToByteArray(txCmd);
 
-                // The device is opened and closed around every write. A thrown write skips
-                // CloseDevice and is reported as false.
+                // The device is opened and closed around every write. A thrown write closes it
+                // in the catch and is reported as false.
                 delcomDevice.HidDevice.OpenDevice();
                 // WriteFeatureData blocks, so it runs on the thread pool.
                 bool result = await Task.Run(() => delcomDevice.HidDevice.WriteFeatureData(command)).ConfigureAwait(false);
@@ -169,6 +169,7 @@ namespace Infrastructure.UsbLampController.Delcom
             {
                 // Failures go to the console rather than the logger and come back to the caller as
                 // false.
+                delcomDevice.HidDevice.CloseDevice();
                 Console.WriteLine(ex);
                 return false;
             }
@@ -262,12 +263,13 @@ namespace Infrastructure.UsbLampController.Delcom
                         }
                     }
 
-                    // A device that throws before this line is not closed here.
+                    // A device that throws before this line is closed in the catch.
                     await Task.Run(() => device.CloseDevice()).ConfigureAwait(false);
                 }
                 catch (Exception) 
                 {
                     // Ignore devices that cannot be accessed
+                    device.CloseDevice();
                 }
             }
 
