@@ -67,7 +67,9 @@ public sealed class Tool : IDisposable
     /// <summary>What the tool saved for the user.</summary>
     public JObject UserSettings => JObject.Parse(File.ReadAllText(Path.Combine(Folder, "appsettings.user.json")));
 
-    /// <summary>The captions of the message boxes the tool showed, in order.</summary>
+    /// <summary>
+    /// The captions of the message boxes the tool showed, in order; a question is answered Yes.
+    /// </summary>
     public List<string> Messages { get; } = new();
 
     private static string Root
@@ -133,7 +135,15 @@ public sealed class Tool : IDisposable
                 foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
                 {
                     messages?.Add(box.Text);
-                    box.Close();
+                    var yes = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Yes");
+                    if (yes != null)
+                    {
+                        yes.PerformClick();
+                    }
+                    else
+                    {
+                        box.Close();
+                    }
                 }
             };
             closer.Start();

@@ -98,9 +98,16 @@ public class ToolTests
             cameraDevice.SelectedItem = cameraDevice.Items.OfType<AudioDeviceItem>().Single(d => d.DeviceName.StartsWith("Line In"));
             await Save(main);
 
-            // A second save, after the first reloaded the tabs, keeps the audio choice.
+            // A second save, after the first reloaded the tabs, keeps the audio choice; a field
+            // that is not a number stops it until it is corrected.
             Tool.Find<TabControl>(main, "tabs").SelectedIndex = 0;
             await Verify(main);
+            Tool.Find<TextBox>(main, "txtInternetCheck").Text = "three";
+            var save = Tool.Find<Button>(main, "btnSave");
+            await Tool.Until(() => save.Enabled);
+            save.PerformClick();
+            await Tool.Until(() => tool.Messages.Contains("Error"));
+            Assert.True(save.Enabled);
             Tool.Find<TextBox>(main, "txtInternetCheck").Text = "3";
             await Save(main);
         });
@@ -127,19 +134,63 @@ public class ToolTests
         Assert.Null(connection["SignalR"]!["HubName"]);
     }
 
+    [Fact]
+    public void CategoriesThatDoNotLoadKeepTheStoredSelection()
+    {
+        using var tool = new Tool();
+        using (var client = new System.Net.WebClient())
+        {
+            client.Headers[System.Net.HttpRequestHeader.ContentType] = "application/json";
+            client.UploadString(tool.BaseAddress + "/control/faults", "{\"path\": \"/api/categories\", \"status\": 500}");
+        }
+
+        tool.Run(async () =>
+        {
+            using var main = new frmMain(tool.Services());
+            main.Show();
+            await Verify(main, categories: 0);
+            await Tool.Until(() => tool.Messages.Contains("Error"));
+            Tool.Find<TextBox>(main, "txtInternetCheck").Text = "3";
+            await Save(main);
+        });
+
+        Assert.Equal(new[] { 1, 2 }, tool.UserSettings["ConnectionOptions"]!["CategoryIds"]!.Values<int>());
+    }
+
+    [Fact]
+    public void QuickSetupShowsTheWizard()
+    {
+        using var tool = new Tool();
+        tool.Run(async () =>
+        {
+            using var main = new frmMain(tool.Services());
+            main.Show();
+            // The wizard is modal: it is closed from here once it is shown.
+            async Task Shown()
+            {
+                await Tool.Until(() => System.Windows.Forms.Application.OpenForms.OfType<frmQuickSetup>().Any());
+                System.Windows.Forms.Application.OpenForms.OfType<frmQuickSetup>().Single().Close();
+            }
+
+            var shown = Shown();
+            Tool.Click(main, "btnQuickSetup");
+            await shown;
+        });
+    }
+
     /// <summary>
     /// Verifies once the tabs are loaded, and waits until the customer, categories and locations
     /// are loaded and Verify has written the settings and taken its new snapshot of the fields,
     /// which Save is measured against: an edit made before that snapshot would not turn Save on.
     /// </summary>
-    private static async Task Verify(frmMain main)
+    private static async Task Verify(frmMain main, int categories = 2)
     {
         var snapshot = typeof(frmMain).GetField("initialValues", BindingFlags.NonPublic | BindingFlags.Instance)!;
         await Tool.Until(() => Tool.Find<Button>(main, "btnVerify").Enabled);
         var before = snapshot.GetValue(main);
         Tool.Click(main, "btnVerify");
         await Tool.Until(() => snapshot.GetValue(main) != before && !Tool.Find<ProgressBar>(main, "pBar").Visible
-            && Tool.Find<ListView>(main, "lvCategories").Items.Count == 2 && Tool.Find<ListView>(main, "lvLocations").Items.Count == 2);
+            && Tool.Find<ListView>(main, "lvCategories").Items.Count == categories && Tool.Find<ListView>(main, "lvLocations").Items.Count == 2);
     }
 
     /// <summary>

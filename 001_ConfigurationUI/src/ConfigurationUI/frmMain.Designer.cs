@@ -25,6 +25,7 @@ namespace ConfigurationUI
             label13 = new System.Windows.Forms.Label();
             label12 = new System.Windows.Forms.Label();
             btnVerify = new System.Windows.Forms.Button();
+            btnQuickSetup = new System.Windows.Forms.Button();
             groupBox1 = new System.Windows.Forms.GroupBox();
             btnUpdate = new System.Windows.Forms.Button();
             label22 = new System.Windows.Forms.Label();
@@ -155,6 +156,7 @@ namespace ConfigurationUI
             tabPage1.Controls.Add(label13);
             tabPage1.Controls.Add(label12);
             tabPage1.Controls.Add(btnVerify);
+            tabPage1.Controls.Add(btnQuickSetup);
             tabPage1.Controls.Add(groupBox1);
             tabPage1.ImageIndex = 3;
             tabPage1.Location = new System.Drawing.Point(4, 24);
@@ -226,6 +228,16 @@ namespace ConfigurationUI
             btnVerify.Text = "Verify credentials and update information";
             btnVerify.UseVisualStyleBackColor = false;
             btnVerify.Click += btnVerify_Click;
+            // 
+            // btnQuickSetup
+            // 
+            btnQuickSetup.Location = new System.Drawing.Point(6, 363);
+            btnQuickSetup.Name = "btnQuickSetup";
+            btnQuickSetup.Size = new System.Drawing.Size(443, 29);
+            btnQuickSetup.TabIndex = 8;
+            btnQuickSetup.Text = "Quick Setup";
+            btnQuickSetup.UseVisualStyleBackColor = true;
+            btnQuickSetup.Click += btnQuickSetup_Click;
             // 
             // groupBox1
             // 
@@ -1186,6 +1198,7 @@ namespace ConfigurationUI
         private System.Windows.Forms.Label label8;
         private System.Windows.Forms.CheckBox chkAutoStartWithWindows;
         private System.Windows.Forms.Button btnVerify;
+        private System.Windows.Forms.Button btnQuickSetup;
         private System.Windows.Forms.Label label12;
         private System.Windows.Forms.Label label13;
         private System.Windows.Forms.Label label14;

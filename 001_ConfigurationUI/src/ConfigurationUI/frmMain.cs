@@ -23,6 +23,7 @@ namespace ConfigurationUI
 
     public partial class frmMain : Form
     {
+        private readonly IServiceProvider serviceProvider;
         private readonly IOvpApiService ovpApiService;
         /// <summary>
         /// These option objects are shared instances. Every change made through Value is what the
@@ -63,6 +64,7 @@ namespace ConfigurationUI
             InitializeComponent();
 
             // Resolve services from the IServiceProvider
+            this.serviceProvider = serviceProvider;
             this.ovpApiService = serviceProvider.GetRequiredService<IOvpApiService>();
             this.options = serviceProvider.GetRequiredService<IOptions<ConnectionOptions>>();
             this.ndiApi = serviceProvider.GetRequiredService<IOptions<NDIApi>>();
@@ -439,8 +441,10 @@ namespace ConfigurationUI
 
                 lvCategories.Items.AddRange(items);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // The list stays empty, and Save keeps the stored selection.
+                MessageBox.Show("Failed to load categories: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
             // Save is turned off after the list is filled, so that restoring the stored selection
@@ -468,8 +472,10 @@ namespace ConfigurationUI
 
                 lvLocations.Items.AddRange(items);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // The list stays empty, and Save keeps the stored selection.
+                MessageBox.Show("Failed to load locations: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
             btnSave.Enabled = false;
@@ -536,8 +542,8 @@ namespace ConfigurationUI
                 if (canBeSaved)
                 {
                     // A non-numeric field makes int.Parse throw. Assignments above the failing
-                    // line stay applied, the ones below are skipped, and PerformSave still runs
-                    // afterwards.
+                    // line stay applied in memory, the ones below are skipped, and nothing is
+                    // written until the field is corrected.
                     options.Value.CacheTimeoutInMinutes = int.Parse(txtCacheTimeoutInMinutes.Text);
                     options.Value.SignalR.MaxRetryAttempts = int.Parse(txtMaxRetryAttempts.Text);
                     options.Value.SignalR.RetryDelayMilliseconds = int.Parse(txtRetryDelayInMilliseconds.Text);
@@ -553,9 +559,15 @@ namespace ConfigurationUI
                     options.Value.FileCleaner.Enabled = chkFileCleaner.Checked;
                     options.Value.FileCleaner.Crontab = txtFileCleanerCrontab.Text;
                     // Only checked items whose Tag is an ABSCategoryModel count. Ids follow the
-                    // list's display order.
-                    options.Value.CategoryIds = lvCategories.CheckedItems.Cast<ListViewItem>().Where(c => c.Tag is ABSCategoryModel).Select(c => ((ABSCategoryModel)c.Tag).Id).ToArray();
-                    options.Value.LocationIds = lvLocations.CheckedItems.Cast<ListViewItem>().Where(l => l.Tag is ABSLocationModel).Select(l => ((ABSLocationModel)l.Tag).Id).ToArray(); ;
+                    // list's display order. A list that could not be loaded keeps the stored ids.
+                    if (lvCategories.Items.Count > 0)
+                    {
+                        options.Value.CategoryIds = lvCategories.CheckedItems.Cast<ListViewItem>().Where(c => c.Tag is ABSCategoryModel).Select(c => ((ABSCategoryModel)c.Tag).Id).ToArray();
+                    }
+                    if (lvLocations.Items.Count > 0)
+                    {
+                        options.Value.LocationIds = lvLocations.CheckedItems.Cast<ListViewItem>().Where(l => l.Tag is ABSLocationModel).Select(l => ((ABSLocationModel)l.Tag).Id).ToArray(); ;
+                    }
                     communicationApiOptions.Value.Enabled = chkEnableCommunicationAPI.Checked;
                     communicationApiOptions.Value.DefaultReceiver = txtDefaultReceiver.Text;
                     UpdateNotifications();
@@ -579,14 +591,16 @@ namespace ConfigurationUI
                     publisherOptions.Value.Type = cboPublisher.Text;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show("Settings were not saved: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
             }
 
-            PerformSave();
+            await PerformSave();
         }
 
-        private async void PerformSave()
+        private async Task PerformSave()
         {
             try
             {
@@ -798,8 +812,12 @@ namespace ConfigurationUI
             
             if (result == DialogResult.Yes)
             {
-                using var quickSetup = new frmQuickSetup(ovpApiService.GetType().Assembly.GetType().Assembly.GetTypes().First().Assembly.GetCustomAttributes(false).First() as IServiceProvider ?? throw new InvalidOperationException("Service provider not available"));
-                MessageBox.Show("Please restart the application to use Quick Setup wizard.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                using var quickSetup = new frmQuickSetup(serviceProvider);
+                // The wizard writes the settings file; this form goes on with the settings it read.
+                if (quickSetup.ShowDialog(this) == DialogResult.OK && quickSetup.SetupCompleted)
+                {
+                    MessageBox.Show("Please restart the application to use the settings of the Quick Setup wizard.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                }
             }
         }
 
@@ -892,14 +910,13 @@ namespace ConfigurationUI
 
         }
 
-        private void btnUpdate_Click(object sender, EventArgs e)
+        private async void btnUpdate_Click(object sender, EventArgs e)
         {
             options.Value.BaseAddress = txtBaseAddress.Text;
             options.Value.Credentials.Password = txtPassword.Text;
             options.Value.Credentials.Username = txtUsername.Text;
-            // PerformSave is async void, so the restart begins without waiting for the file write
-            // to finish.
-            PerformSave();
+            // The restart waits for the file write to finish.
+            await PerformSave();
             RestartApplication();
         }
 

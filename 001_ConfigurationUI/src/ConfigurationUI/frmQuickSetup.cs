@@ -25,6 +25,7 @@ public partial class frmQuickSetup : Form
     private bool isVerified = false;
     private List<ABSCategoryModel>? availableCategories;
     private List<ABSLocationModel>? availableLocations;
+    private bool isLoading;
 
     public bool SetupCompleted { get; private set; }
 
@@ -176,6 +177,8 @@ public partial class frmQuickSetup : Form
         {
             pbarConnection.Visible = false;
             btnVerifyConnection.Enabled = true;
+            // A failed test turns Next off again.
+            UpdateNavigationButtons();
         }
     }
 
@@ -188,9 +191,10 @@ public partial class frmQuickSetup : Form
     {
         // Fetches only once per wizard. Returning to this step keeps the earlier lists and checks,
         // even if the address was changed in step 2. If either fetch throws, at least one list
-        // stays null, so the next visit tries again.
-        if (availableCategories == null || availableLocations == null)
+        // stays null, so the next visit tries again. A visit while a fetch runs starts no second.
+        if (!isLoading && (availableCategories == null || availableLocations == null))
         {
+            isLoading = true;
             // Hide lists and buttons while loading
             lvCategories.Visible = false;
             lvLocations.Visible = false;
@@ -263,6 +267,7 @@ public partial class frmQuickSetup : Form
             }
             finally
             {
+                isLoading = false;
                 // Restore visibility and buttons state
                 pnlStep3.Controls.Remove(lblLoading);
                 // Removed from Controls, so the form no longer disposes it. It is disposed here.
