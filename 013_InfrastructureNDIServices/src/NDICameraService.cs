@@ -271,11 +271,13 @@ namespace Infrastructure.NDI.Services
         /// </summary>
         private async Task NDICameraFound(object? sender, Source e)
         {
-            // Track if this is a new discovery
+            // Track if this is a new discovery, and always record that we saw this source in the
+            // current scan
             bool added;
             lock (sourcesLock)
             {
                 added = ndiSources.Add(e);
+                ndiSourcesFoundLastScan.Add(e);
             }
 
             if (added)
@@ -287,12 +289,6 @@ namespace Infrastructure.NDI.Services
             else
             {
                 logger.LogTrace("Re-discovered existing NDI camera: '{Name}' at {Uri}", e.Name, e.Uri);
-            }
-
-            // Always record that we saw this source in the current scan
-            lock (sourcesLock)
-            {
-                ndiSourcesFoundLastScan.Add(e);
             }
         }
 

@@ -14,13 +14,13 @@ namespace Infrastructure.ObsController.Models
 
         public ObsConnector(OBSWebsocket obs)
         {
-            this.obs = obs ?? throw new ArgumentNullException(nameof(obs));
+            this.obs = obs;
         }
 
         /// <summary>
         /// Completes when the Connected event fires. A failed attempt, which the socket reports
-        /// through Disconnected, and an exception thrown while starting the connection are thrown
-        /// to the caller.
+        /// through Disconnected, a missing socket and an exception thrown while starting the
+        /// connection are thrown to the caller.
         /// </summary>
         public async Task ConnectAsync(string url, string password)
         {
@@ -68,6 +68,10 @@ namespace Infrastructure.ObsController.Models
                 obs.Connected += handler;
                 obs.Disconnected += failed;
 
+            }
+            else
+            {
+                tcs.SetException(new ArgumentNullException(nameof(obs)));
             }
 
 

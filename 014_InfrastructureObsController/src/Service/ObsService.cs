@@ -156,8 +156,8 @@ public class ObsService : IVideoStreamService, IDisposable
       };
 
       // A failed connect is logged, not thrown. The source is not added but released,
-      // Initialized stays false, and the loop goes on. The exceptions above, by contrast, abort the loop and keep the
-      // sources already added.
+      // Initialized stays false, and the loop goes on. The exceptions above, by contrast, abort
+      // the loop and keep the sources already added.
       if (await obsStreamSource.Connect(options.Obs.WebsocketMaxRetries, options.Obs.WebsocketRetryDelayInSeconds))
       {
         // Capture is bound to the caller's token, so cancelling that token also ends capture for
