@@ -214,7 +214,10 @@ void StartRecording(DateTime now)
 void Save()
 {
     var json = new JsonObject { ["scene"] = state.Scene, ["streaming"] = state.StreamStarted != null, ["recording"] = state.Recording != null, ["recordingPath"] = state.Recording };
-    File.WriteAllText(Path.Combine(root, "state.json"), json.ToJsonString());
+    // Written beside it and moved over it, so a reader never finds the file half written.
+    var temporary = Path.Combine(root, $"state.{Guid.NewGuid():N}.tmp");
+    File.WriteAllText(temporary, json.ToJsonString());
+    File.Move(temporary, Path.Combine(root, "state.json"), true);
     Console.WriteLine($"state {json.ToJsonString()}");
 }
 
