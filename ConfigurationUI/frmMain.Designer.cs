@@ -85,7 +85,7 @@ namespace ConfigurationUI
             label19 = new System.Windows.Forms.Label();
             chkEnableMicrophoneWAPController = new System.Windows.Forms.CheckBox();
             chkEnableAutomaticMicrophones = new System.Windows.Forms.CheckBox();
-            chkEnableMorotizedCameras = new System.Windows.Forms.CheckBox();
+            chkEnableMotorizedCameras = new System.Windows.Forms.CheckBox();
             chkEnableAutomaticCameraProduction = new System.Windows.Forms.CheckBox();
             groupBox10 = new System.Windows.Forms.GroupBox();
             chkOverlay = new System.Windows.Forms.CheckBox();
@@ -770,7 +770,7 @@ namespace ConfigurationUI
             groupBox11.Controls.Add(label19);
             groupBox11.Controls.Add(chkEnableMicrophoneWAPController);
             groupBox11.Controls.Add(chkEnableAutomaticMicrophones);
-            groupBox11.Controls.Add(chkEnableMorotizedCameras);
+            groupBox11.Controls.Add(chkEnableMotorizedCameras);
             groupBox11.Controls.Add(chkEnableAutomaticCameraProduction);
             groupBox11.Location = new System.Drawing.Point(6, 225);
             groupBox11.Name = "groupBox11";
@@ -833,15 +833,15 @@ namespace ConfigurationUI
             chkEnableAutomaticMicrophones.Text = "Enable Automatic Microphones";
             chkEnableAutomaticMicrophones.UseVisualStyleBackColor = true;
             // 
-            // chkEnableMorotizedCameras
+            // chkEnableMotorizedCameras
             // 
-            chkEnableMorotizedCameras.AutoSize = true;
-            chkEnableMorotizedCameras.Location = new System.Drawing.Point(29, 47);
-            chkEnableMorotizedCameras.Name = "chkEnableMorotizedCameras";
-            chkEnableMorotizedCameras.Size = new System.Drawing.Size(167, 19);
-            chkEnableMorotizedCameras.TabIndex = 2;
-            chkEnableMorotizedCameras.Text = "Enable Motorized Cameras";
-            chkEnableMorotizedCameras.UseVisualStyleBackColor = true;
+            chkEnableMotorizedCameras.AutoSize = true;
+            chkEnableMotorizedCameras.Location = new System.Drawing.Point(29, 47);
+            chkEnableMotorizedCameras.Name = "chkEnableMotorizedCameras";
+            chkEnableMotorizedCameras.Size = new System.Drawing.Size(167, 19);
+            chkEnableMotorizedCameras.TabIndex = 2;
+            chkEnableMotorizedCameras.Text = "Enable Motorized Cameras";
+            chkEnableMotorizedCameras.UseVisualStyleBackColor = true;
             // 
             // chkEnableAutomaticCameraProduction
             // 
@@ -1240,7 +1240,7 @@ namespace ConfigurationUI
         private System.Windows.Forms.CheckBox chkOverlay;
         private System.Windows.Forms.GroupBox groupBox11;
         private System.Windows.Forms.CheckBox chkEnableAutomaticCameraProduction;
-        private System.Windows.Forms.CheckBox chkEnableMorotizedCameras;
+        private System.Windows.Forms.CheckBox chkEnableMotorizedCameras;
         private System.Windows.Forms.CheckBox chkEnableAutomaticMicrophones;
         private System.Windows.Forms.CheckBox chkEnableMicrophoneWAPController;
         private System.Windows.Forms.TextBox txtWAPPassword;

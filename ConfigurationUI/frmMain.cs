@@ -401,7 +401,7 @@ namespace ConfigurationUI
                 chkEnableAutomaticCameraProduction.Checked = options.Value.AutomaticCameraController.AutomaticCameraEnabled;
                 chkEnableAutomaticMicrophones.Checked = options.Value.AutomaticCameraController.AutomaticMicrophoneEnabled;
                 txtSceneChangeDelay.Text = options.Value.AutomaticCameraController.AutomaticCameraChangeDelay.ToString();
-                chkEnableMorotizedCameras.Checked = options.Value.AutomaticCameraController.CameraController.CameraEnabled;
+                chkEnableMotorizedCameras.Checked = options.Value.AutomaticCameraController.CameraController.CameraEnabled;
                 chkEnableMicrophoneWAPController.Checked = options.Value.AutomaticCameraController.AudioController.AudioEnabled;
                 txtWAPPassword.Text = options.Value.AutomaticCameraController.AudioController.MicrophoneControllerPassword;
                 chkEnableInternetCheck.Checked = options.Value.CheckInternetAccess.Enabled;
@@ -566,7 +566,7 @@ namespace ConfigurationUI
                     }
                     if (lvLocations.Items.Count > 0)
                     {
-                        options.Value.LocationIds = lvLocations.CheckedItems.Cast<ListViewItem>().Where(l => l.Tag is ABSLocationModel).Select(l => ((ABSLocationModel)l.Tag).Id).ToArray(); ;
+                        options.Value.LocationIds = lvLocations.CheckedItems.Cast<ListViewItem>().Where(l => l.Tag is ABSLocationModel).Select(l => ((ABSLocationModel)l.Tag).Id).ToArray();
                     }
                     communicationApiOptions.Value.Enabled = chkEnableCommunicationAPI.Checked;
                     communicationApiOptions.Value.DefaultReceiver = txtDefaultReceiver.Text;
@@ -581,7 +581,7 @@ namespace ConfigurationUI
                     options.Value.AutomaticCameraController.AutomaticCameraEnabled = chkEnableAutomaticCameraProduction.Checked;
                     options.Value.AutomaticCameraController.AutomaticMicrophoneEnabled = chkEnableAutomaticMicrophones.Checked;
                     options.Value.AutomaticCameraController.AutomaticCameraChangeDelay = int.Parse(txtSceneChangeDelay.Text);
-                    options.Value.AutomaticCameraController.CameraController.CameraEnabled = chkEnableMorotizedCameras.Checked;
+                    options.Value.AutomaticCameraController.CameraController.CameraEnabled = chkEnableMotorizedCameras.Checked;
                     options.Value.AutomaticCameraController.AudioController.AudioEnabled = chkEnableMicrophoneWAPController.Checked;
                     options.Value.AutomaticCameraController.AudioController.MicrophoneControllerPassword = txtWAPPassword.Text;
 
@@ -648,7 +648,7 @@ namespace ConfigurationUI
                 }
                 else if (control is ComboBox cboBox)
                 {
-                    initialValues[cboBox] = cboBox.Text.ToString();
+                    initialValues[cboBox] = cboBox.Text;
                 }
             }
         }
@@ -697,7 +697,7 @@ namespace ConfigurationUI
                     {
                         if (initialValues.TryGetValue(cboBox, out var initialValue))
                         {
-                            if (initialValue != cboBox.Text.ToString() && verified == true)
+                            if (initialValue != cboBox.Text && verified == true)
                             {
                                 btnSave.Enabled = true;
                             }
