@@ -9,7 +9,7 @@ set -euo pipefail
 here="$(cd "$(dirname "$0")" && pwd)"
 cd "$here"
 mkdir -p "$HOME/.mono/registry/CurrentUser/software/microsoft/windows/currentversion/run"
-console="${ABS_CONSOLE:-$(cd "$here/../../../.." && pwd)/002_part/bin/$(basename "$(dirname "$here")")/net10.0/Application.Console.dll}"
+console="${ABS_CONSOLE:-$(cd "$here/../../../.." && pwd)/Application.Console/bin/$(basename "$(dirname "$here")")/net10.0/Application.Console.dll}"
 cat > Application.Console.exe <<LAUNCHER
 #!/usr/bin/env bash
 cd "$here" && exec dotnet "$console" "\$@"

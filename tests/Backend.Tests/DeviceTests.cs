@@ -61,7 +61,7 @@ public class DeviceTests
     {
         using var obs = new ObsInstalls();
         using var standIn = new StandIn(obs.Seed);
-        var folder = EditionTests.Install(standIn, "002_part", categories: [1], new(Automatic)
+        var folder = EditionTests.Install(standIn, "Application.Console", categories: [1], new(Automatic)
         {
             ["ConnectionOptions:AutomaticCameraController:CameraController:CameraUri"] = standIn.BaseAddress,
             ["ConnectionOptions:AutomaticCameraController:AudioController:MicrophoneControllerUri"] = standIn.BaseAddress,

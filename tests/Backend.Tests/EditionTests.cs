@@ -12,7 +12,7 @@ namespace Backend.Tests;
 public class EditionTests
 {
     [Theory]
-    [InlineData("002_part", "Application.Console.dll")]
+    [InlineData("Application.Console", "Application.Console.dll")]
     [InlineData("005_part", "Application.WindowsService.dll")]
     public async Task StartsConnectsAndStopsOnSigterm(string project, string dll)
     {
@@ -59,7 +59,7 @@ public class EditionTests
     public async Task CustomerIsWrittenIntoSettingsWithComments()
     {
         using var standIn = new StandIn(seed => seed["customerInfo"]!["customerName"] = "The \"Example\" Municipality");
-        var folder = Install(standIn, "002_part", categories: [1]);
+        var folder = Install(standIn, "Application.Console", categories: [1]);
         // A comment, which only the text fallback writes around, and a stored customer that further
         // settings follow.
         var path = Path.Combine(folder, "appsettings.json");
@@ -85,7 +85,7 @@ public class EditionTests
     public async Task WithoutCategoryDoesNotStart()
     {
         using var standIn = new StandIn();
-        var folder = Install(standIn, "002_part", categories: []);
+        var folder = Install(standIn, "Application.Console", categories: []);
         using var process = StandIn.Start(Path.Combine(folder, "Application.Console.dll"), "", folder, Path.Combine(folder, "out.log"));
 
         Assert.True(process.WaitForExit(30000));
