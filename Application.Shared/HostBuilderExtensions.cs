@@ -25,14 +25,13 @@ public static class HostBuilderExtensions {
 	/// </summary>
 	public static IHostBuilder ConfigureCommonServices(
 		this IHostBuilder builder,
-		RunningContext context) {
+		RunningContext runningContext) {
 
-		var runningContext = context;
 		var assemblyDirectory = AppDomain.CurrentDomain.BaseDirectory;
 		const string outputTemplate =
 			"[{Timestamp:yyyy-MM-dd HH:mm:ss}][{Level:u3}] {Message:lj}{NewLine}{Exception}";
 
-		builder.ConfigureAppConfiguration((HostBuilderContext e, IConfigurationBuilder config) => {
+		builder.ConfigureAppConfiguration((HostBuilderContext hostContext, IConfigurationBuilder config) => {
 			// appsettings.json and appsettings.internal.json are required and startup fails
 			// without them; appsettings.user.json is optional and, being added last, overrides
 			// both.
@@ -41,13 +40,13 @@ public static class HostBuilderExtensions {
 			config.AddJsonFile("appsettings.user.json", true, true);
 			});
 
-		builder.ConfigureServices((HostBuilderContext @as, IServiceCollection services) => {
+		builder.ConfigureServices((HostBuilderContext hostContext, IServiceCollection services) => {
 
-			var config = @as.Configuration;
+			var config = hostContext.Configuration;
 			// ConnectionOptions:BaseAddress must be present and an absolute URI, otherwise the Uri
 			// constructor throws while services are being configured.
-			var connectionOptions = new Uri(config.GetValue<string>("ConnectionOptions:BaseAddress")!);
-			var address = connectionOptions.Host;
+			var baseAddress = new Uri(config.GetValue<string>("ConnectionOptions:BaseAddress")!);
+			var address = baseAddress.Host;
 
 			// Serilog reads its own section from configuration first, so the filters and level
 			// overrides below are applied on top of whatever the settings files declare.
@@ -113,8 +112,8 @@ public static class HostBuilderExtensions {
 				x.AddTimeout(TimeSpan.FromSeconds(30));
 			});
 
-			Application.DependencyInjection.AddApplication(services, @as.Configuration);
-			Infrastructure.DependencyInjection.AddInfrastructure(services, @as.Configuration);
+			Application.DependencyInjection.AddApplication(services, hostContext.Configuration);
+			Infrastructure.DependencyInjection.AddInfrastructure(services, hostContext.Configuration);
 
 			// check if windows service..
 			if (runningContext == RunningContext.WindowsService) {
@@ -166,12 +165,12 @@ public static class HostBuilderExtensions {
 
 			// log version information //
 			var processModule = Process.GetCurrentProcess().MainModule;
-			var AppPath = processModule!.FileName;
-			var FileInfo = new FileInfo(AppPath!);
+			var appPath = processModule!.FileName;
+			var fileInfo = new FileInfo(appPath!);
 
 			Log.Logger.Information("ABS version {FileVersion} [{LastWriteTime:yyyy-MM-dd}] started.",
-				[processModule.FileVersionInfo.FileVersion, FileInfo.LastWriteTime]);
-			Log.Logger.Information("Application: {AppPath}", AppPath);
+				[processModule.FileVersionInfo.FileVersion, fileInfo.LastWriteTime]);
+			Log.Logger.Information("Application: {AppPath}", appPath);
 
 			// migrate configuration if needed
 			var migrationService = host.Services.GetRequiredService<IConfigurationMigrationService>();
@@ -189,7 +188,7 @@ public static class HostBuilderExtensions {
 				// succeeds.
 				await InitializeDatabaseWithRetry(host);
 				var mediator = host.Services.GetRequiredService<IMediator>();
-				await mediator.Publish(new ApplicationStartedEvent { ApplicationPath = AppPath, ApplicationContext = runningContext });
+				await mediator.Publish(new ApplicationStartedEvent { ApplicationPath = appPath, ApplicationContext = runningContext });
 			} else {
 				Log.Logger.Fatal("Application startup failed!");
 				await Task.Delay(5000);
