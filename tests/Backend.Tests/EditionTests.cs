@@ -13,7 +13,7 @@ public class EditionTests
 {
     [Theory]
     [InlineData("Application.Console", "Application.Console.dll")]
-    [InlineData("005_part", "Application.WindowsService.dll")]
+    [InlineData("Application.WindowsService", "Application.WindowsService.dll")]
     public async Task StartsConnectsAndStopsOnSigterm(string project, string dll)
     {
         using var standIn = new StandIn();
