@@ -21,7 +21,7 @@ public class AuthTokenService : IAuthTokenService, IDisposable
         _options = optionsMonitor.CurrentValue;
     }
 
-    private void OptionsChanged(ConnectionOptions options, string? arg2)
+    private void OptionsChanged(ConnectionOptions options, string? name)
     {
         _options = options;
         // New settings may hold other credentials, so the cached token is dropped.

@@ -443,8 +443,7 @@ public class HubApiService : IHubApiService, IDisposable
             }
 
             // Create the new CustomerInfo section with correct indentation
-            var baseIndent = new string(' ', customerInfoIndent + 2);
-            var contentIndent = baseIndent;
+            var contentIndent = new string(' ', customerInfoIndent + 2);
             var newCustomerInfoSection = new List<string>
             {
                 new string(' ', customerInfoIndent) + "\"CustomerInfo\": {",

@@ -76,7 +76,7 @@ public class SignalRService : ISignalRService, IDisposable
     /// <summary>
     /// Options can be replaced mid-loop, so the limit and delay may change between attempts.
     /// </summary>
-    private void OptionsChanged(ConnectionOptions options, string arg2)
+    private void OptionsChanged(ConnectionOptions options, string name)
     {
         this.connectionOptions = options;
     }
