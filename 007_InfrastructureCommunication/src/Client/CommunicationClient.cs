@@ -37,10 +37,9 @@ public class CommunicationClient : IEmailSender
 
             _logger.LogDebug("Posting email request to Communication API endpoint /api/email/");
 
-            var response = default(HttpResponseMessage);
             // The leading slash makes the path resolve from the root of BaseAddress, dropping any
             // path segment the base address carries.
-            using (response = await _client.PostAsJsonAsync("/api/email/", request))
+            using (var response = await _client.PostAsJsonAsync("/api/email/", request))
             {
                 if (!response.IsSuccessStatusCode)
                 {
