@@ -18,7 +18,7 @@ public class InternetAccessService : IInternetAccessService, IDisposable
     private Timer? _timer;
     private readonly HttpClient _httpClient;
     private readonly ConnectionOptions _options;
-    private int _internalCount;
+    private int _attemptCount;
     private bool _disposed;
     private int _consecutiveFailures;
     private DateTime? _lastErrorLoggedAt;
@@ -36,7 +36,7 @@ public class InternetAccessService : IInternetAccessService, IDisposable
         _httpClient = new HttpClient();
         _options = options.Value;
         // The counter starts at 1 and is reset to 1 each time it reaches 10.
-        _internalCount = 1;
+        _attemptCount = 1;
     }
 
     public Task StartAsync(CancellationToken cancellationToken)
@@ -89,18 +89,18 @@ public class InternetAccessService : IInternetAccessService, IDisposable
                 try
                 {
                     // Counts every attempt, retries included, not each timer tick.
-                    _internalCount++;
+                    _attemptCount++;
                     _logger.LogTrace("Internet connectivity check attempt {Attempt}/{MaxRetries} to {Address}",
                         attempt, MaxRetries, checkAddress);
 
                     var response = await _httpClient.GetAsync(checkAddress);
 
                     // Every tenth attempt is logged with its number, then the count starts again.
-                    if (_internalCount == 10)
+                    if (_attemptCount == 10)
                     {
                         _logger.LogDebug("Internet connectivity check #{Count} to {Address} - HTTP {StatusCode}",
-                            _internalCount, checkAddress, (int)response.StatusCode);
-                        _internalCount = 1;
+                            _attemptCount, checkAddress, (int)response.StatusCode);
+                        _attemptCount = 1;
                     }
 
                     if (response.IsSuccessStatusCode)
