@@ -18,7 +18,7 @@ namespace Infrastructure.LegacyReceiver;
 public class SignalRReceiver : ISignalRReceiver, IDisposable
 {
 
-    private readonly IAuthTokenService authMgr;
+    private readonly IAuthTokenService authTokenService;
     private readonly IMediator mediator;
     private readonly ILogger<SignalRReceiver> logger;
     private readonly IOvpApiService ovpApiService;
@@ -77,7 +77,7 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
     /// </summary>
     public SignalRReceiver(
         IOptionsMonitor<ConnectionOptions> optionsMonitor,
-        IAuthTokenService authMgr,
+        IAuthTokenService authTokenService,
         IMediator mediator,
         ILogger<SignalRReceiver> logger,
         IOvpApiService ovpApiService)
@@ -87,7 +87,7 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
 
         //set the initial options
         options = optionsMonitor.CurrentValue;
-        this.authMgr = authMgr;
+        this.authTokenService = authTokenService;
         this.mediator = mediator;
         this.logger = logger;
         this.ovpApiService = ovpApiService;
@@ -99,7 +99,7 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
     /// The old counts are read before the swap so the log can show old -&gt; new. The second
     /// parameter is the named-options name and is ignored.
     /// </summary>
-    private void OptionsChanged(ConnectionOptions options, string? arg2)
+    private void OptionsChanged(ConnectionOptions options, string? name)
     {
         var prevCount = this.options.CategoryIds.Count();
         var prevLocCount = this.options.LocationIds.Count();
@@ -128,7 +128,7 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
 
         // The caller's token stops only this fetch. The connect loop and all handlers watch
         // handlerCancellationTokenSource instead.
-        var token = await authMgr.GetTokenAsync(cancellationToken);
+        var token = await authTokenService.GetTokenAsync(cancellationToken);
 
         // The category list is sent only here, when the connection is built, e.g. CategoryIds =
         // "3,7" for categories 3 and 7. Reconnects reuse this HubConnection, and with it this
@@ -217,7 +217,7 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
             }
         };
 
-        // These handlers respond to varous events from the backend - START
+        // These handlers respond to various events from the backend - START
         TrackSubscription(proxy.On<Int32>("startBroadcast", broadcastId =>
         {
             // Generate correlation ID for distributed tracing
@@ -240,13 +240,13 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
                 // CleanUpBroadcastCommand is sent. A null result is only logged.
                 if (broadcast != null && await CanBeHandled(broadcast))
                 {
-                    var startHandler = new StartBroadcastCommand
+                    var startCommand = new StartBroadcastCommand
                     {
                         Id = broadcastId,
                         Broadcast = broadcast
                     };
                     // Do the handling of the notification in a non fire and forget way
-                    await mediator.Send(startHandler, handlerCancellationTokenSource.Token);
+                    await mediator.Send(startCommand, handlerCancellationTokenSource.Token);
                     logger.LogInformation("SignalR: [{ClientId}] [{CorrelationId}] Successfully started broadcast {BroadcastId}", ClientId, correlationId, broadcastId);
                 }
                 else if (broadcast != null)
@@ -271,10 +271,10 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
 
                     if (broadcast != null && await CanBeHandled(broadcast))
                     {
-                        var stopHandler = new StopBroadcastCommand
+                        var stopCommand = new StopBroadcastCommand
                         { Id = broadcastId, Broadcast = broadcast };
                         // Do the handling of the notification in a non fire and forget way
-                        await mediator.Send(stopHandler, handlerCancellationTokenSource.Token);
+                        await mediator.Send(stopCommand, handlerCancellationTokenSource.Token);
                     }
                 }
                 catch (BroadcastNotFoundException e)
@@ -284,13 +284,13 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
                     logger.LogError(e, "SignalR: [{ClientId}] Broadcast not found!", ClientId);
 
                     // Clean up the orphaned broadcast process to prevent memory leaks
-                    var cleanUpHander = new CleanUpBroadcastCommand
+                    var cleanUpCommand = new CleanUpBroadcastCommand
                     {
                         Id = broadcastId
                     };
 
                     // Do the handling of the notification in a non fire and forget way
-                    await mediator.Send(cleanUpHander, handlerCancellationTokenSource.Token);
+                    await mediator.Send(cleanUpCommand, handlerCancellationTokenSource.Token);
                 }
             }, $"stopBroadcast-{broadcastId}");
         }));
@@ -313,10 +313,10 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
 
                     if (broadcast != null && await CanBeHandled(broadcast))
                     {
-                        var pauseHander = new PauseBroadcastCommand
+                        var pauseCommand = new PauseBroadcastCommand
                         { Id = broadcastId, Broadcast = broadcast };
                         // Do the handling of the notification in a non fire and forget way
-                        await mediator.Send(pauseHander, handlerCancellationTokenSource.Token);
+                        await mediator.Send(pauseCommand, handlerCancellationTokenSource.Token);
                         logger.LogInformation("SignalR: [{ClientId}] [{CorrelationId}] Successfully paused broadcast {BroadcastId}", ClientId, correlationId, broadcastId);
                     }
                 }
@@ -324,13 +324,13 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
                 {
                     logger.LogError(e, "SignalR: [{ClientId}] [{CorrelationId}] Broadcast {BroadcastId} not found!", ClientId, correlationId, broadcastId);
                     // Clean up the orphaned broadcast process to prevent memory leaks
-                    var cleanUpHander = new CleanUpBroadcastCommand
+                    var cleanUpCommand = new CleanUpBroadcastCommand
                     {
                         Id = broadcastId
                     };
 
                     // Do the handling of the notification in a non fire and forget way
-                    await mediator.Send(cleanUpHander, handlerCancellationTokenSource.Token);
+                    await mediator.Send(cleanUpCommand, handlerCancellationTokenSource.Token);
                 }
             }, $"pauseBroadcast-{broadcastId}");
         }));
@@ -346,23 +346,23 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
 
                     if (broadcast != null && await CanBeHandled(broadcast))
                     {
-                        var resumeHander = new ResumeBroadcastCommand
+                        var resumeCommand = new ResumeBroadcastCommand
                         { Id = broadcastId, Broadcast = broadcast };
                         // Do the handling of the notification in a non fire and forget way
-                        await mediator.Send(resumeHander, handlerCancellationTokenSource.Token);
+                        await mediator.Send(resumeCommand, handlerCancellationTokenSource.Token);
                     }
                 }
                 catch (BroadcastNotFoundException e)
                 {
                     logger.LogError(e, "SignalR: [{ClientId}] Broadcast not found!", ClientId);
                     // Clean up the orphaned broadcast process to prevent memory leaks
-                    var cleanUpHander = new CleanUpBroadcastCommand
+                    var cleanUpCommand = new CleanUpBroadcastCommand
                     {
                         Id = broadcastId
                     };
 
                     // Do the handling of the notification in a non fire and forget way
-                    await mediator.Send(cleanUpHander, handlerCancellationTokenSource.Token);
+                    await mediator.Send(cleanUpCommand, handlerCancellationTokenSource.Token);
                 }
             }, $"resumeBroadcast-{broadcastId}");
         }));
@@ -377,22 +377,22 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
                     var broadcast = await this.ovpApiService.GetBroadcastByIdAsync(broadcastId, handlerCancellationTokenSource.Token);
                     if (broadcast != null && await CanBeHandled(broadcast))
                     {
-                        var getStateHander = new GetStateCommand()
+                        var getStateCommand = new GetStateCommand()
                         { BroadcastId = broadcastId };
-                        await mediator.Send(getStateHander, handlerCancellationTokenSource.Token);
+                        await mediator.Send(getStateCommand, handlerCancellationTokenSource.Token);
                     }
                 }
                 catch (BroadcastNotFoundException)
                 {
                     logger.LogError("SignalR: [{ClientId}] Broadcast {BroadcastId} not found!", ClientId, broadcastId);
                     // Clean up the orphaned broadcast process to prevent memory leaks
-                    var cleanUpHander = new CleanUpBroadcastCommand
+                    var cleanUpCommand = new CleanUpBroadcastCommand
                     {
                         Id = broadcastId
                     };
 
                     // Do the handling of the notification in a non fire and forget way
-                    await mediator.Send(cleanUpHander, handlerCancellationTokenSource.Token);
+                    await mediator.Send(cleanUpCommand, handlerCancellationTokenSource.Token);
                 }
             }, $"getState-{broadcastId}");
         }));
@@ -494,9 +494,9 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
                 // is sent.
                 if (this.options.CategoryIds.Any() && this.options.CategoryIds.Contains(categoryId))
                 {
-                    var pongHander = new PongCommand()
+                    var pongCommand = new PongCommand()
                     { CategoryId = categoryId };
-                    await mediator.Send(pongHander, handlerCancellationTokenSource.Token);
+                    await mediator.Send(pongCommand, handlerCancellationTokenSource.Token);
                 }
             }, $"getPong-{categoryId}");
         }));
@@ -507,9 +507,9 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
             {
                 logger.LogInformation("SignalR: [{ClientId}] Changing scene to {Scene}", ClientId, scene);
 
-                var scheduler = new Domain.Entities.SceneChange { SceneName = scene };
+                var sceneChange = new Domain.Entities.SceneChange { SceneName = scene };
 
-                await mediator.Publish(new SceneChangingEvent(scheduler), handlerCancellationTokenSource.Token);
+                await mediator.Publish(new SceneChangingEvent(sceneChange), handlerCancellationTokenSource.Token);
             }, $"changeScene-{scene}");
         }));
 
@@ -548,7 +548,7 @@ public class SignalRReceiver : ISignalRReceiver, IDisposable
             }, $"deactivateSeat-{broadcastId}");
         }));
 
-        // These handlers respond to varous events from the backend - END
+        // These handlers respond to various events from the backend - END
         await StartConnection();
 
         // With the handlers registered above, this count is 17 after the first connect.
