@@ -177,7 +177,7 @@ public class YamahaMicrophoneService : IMicrophoneService, IDisposable
     /// <summary>
     /// The second argument is the options instance name and is not used.
     /// </summary>
-    private void OptionsChanged(ConnectionOptions options, string arg2)
+    private void OptionsChanged(ConnectionOptions options, string name)
     {
         this.options = options;
         logger.LogDebug("Microphone service configuration updated");
