@@ -56,7 +56,7 @@ public class CameraMonitorService : ICameraMonitorService
                 // as OBS reports it. The int casts truncate, and values above int.MaxValue wrap
                 // when not in a checked context.
                 var bytesPerSecond = camera.StreamDuration > 0 ? camera.StreamBytesSent * 1000 / camera.StreamDuration : 0;
-                var ToSend = new ABSCameraMonitorModel()
+                var cameraStatus = new ABSCameraMonitorModel()
                 {
                     BroadcastId = status.BroadcastId,
                     BroadcastStarted = status.BroadcastStarted,
@@ -80,7 +80,7 @@ public class CameraMonitorService : ICameraMonitorService
                 };
 
                 // KbitPerSecond multiplies before dividing, so 3000 bytes a second gives 23.
-                await apiService.ReportInCameraStatusAsync(ToSend, cancellationToken);
+                await apiService.ReportInCameraStatusAsync(cameraStatus, cancellationToken);
                 logger.LogDebug(
                     "Camera status for {Pubpoint} successfully reported (Streaming: {IsStreaming}, Recording: {IsRecording}, FPS: {FPS})", 
                     camera.Pubpoint, camera.IsStreaming, camera.IsRecording, status.FPS);

@@ -123,7 +123,7 @@ namespace Infrastructure.Monitor.Service
         /// This may run on another thread. Swapping the whole reference means readers see either
         /// the old options or the new ones. The options name argument is ignored.
         /// </summary>
-        private void OptionsChanged(ConnectionOptions options, string? arg2)
+        private void OptionsChanged(ConnectionOptions options, string? name)
         {
             this.options = options;
             logger.LogDebug("Computer monitor service configuration updated");
