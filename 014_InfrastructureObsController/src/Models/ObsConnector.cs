@@ -35,11 +35,11 @@ namespace Infrastructure.ObsController.Models
 
                 // Registrera en händelsehanterare som slutför uppgiften när anslutningen görs
 
-                EventHandler handler = null;
+                EventHandler connected = null;
                 EventHandler<ObsDisconnectionInfo> failed = null;
 
                 // Each handler unsubscribes both, so the task is completed at most once.
-                handler = (sender, e) =>
+                connected = (sender, e) =>
 
                 {
 
@@ -47,7 +47,7 @@ namespace Infrastructure.ObsController.Models
 
                     {
 
-                        obs.Connected -= handler; // Ta bort händelsehanteraren innan det signaleras att anslutningen är klar
+                        obs.Connected -= connected; // Ta bort händelsehanteraren innan det signaleras att anslutningen är klar
                         obs.Disconnected -= failed;
 
                         tcs.TrySetResult(true); // Signalera att uppgiften är klar
@@ -58,14 +58,14 @@ namespace Infrastructure.ObsController.Models
 
                 failed = (sender, e) =>
                 {
-                    obs.Connected -= handler;
+                    obs.Connected -= connected;
                     obs.Disconnected -= failed;
                     tcs.TrySetException(new InvalidOperationException("Connecting to OBS failed: " + e.DisconnectReason));
                 };
 
                 // The handler is subscribed before connecting so that a Connected event raised
                 // quickly is not missed.
-                obs.Connected += handler;
+                obs.Connected += connected;
                 obs.Disconnected += failed;
 
             }

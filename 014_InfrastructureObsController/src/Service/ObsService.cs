@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Application.Common.Interfaces;
 using Application.Common.Models;
+using Domain.Constants;
 using Domain.Entities;
 using Infrastructure.ObsController.Helpers;
 using Infrastructure.ObsController.Interfaces;
@@ -188,7 +189,7 @@ public class ObsService : IVideoStreamService, IDisposable
   {
     logger.LogInformation("Setting broadcast: {BroadcastId} as paused!", broadcastId);
     // The query is lazy. The SetScene calls start only when WhenAll enumerates it below.
-    var tasks = StreamSources.Where(x => x.BroadcastId == broadcastId).Select(s => s.SetScene("pause"));
+    var tasks = StreamSources.Where(x => x.BroadcastId == broadcastId).Select(s => s.SetScene(BroadcastStrings.BroadcastPauseScene));
 
     using var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
     cts.CancelAfter(TimeSpan.FromSeconds(10));
@@ -210,7 +211,7 @@ public class ObsService : IVideoStreamService, IDisposable
   public async Task ResumeStreamAsync(int broadcastId, CancellationToken cancellationToken)
   {
     logger.LogInformation("Setting broadcast: {BroadcastId} as resumed!", broadcastId);
-    var tasks = StreamSources.Where(x => x.BroadcastId == broadcastId).Select(s => s.SetScene("live"));
+    var tasks = StreamSources.Where(x => x.BroadcastId == broadcastId).Select(s => s.SetScene(BroadcastStrings.BroadcastLiveScene));
 
     using var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
     cts.CancelAfter(TimeSpan.FromSeconds(10));
@@ -228,7 +229,7 @@ public class ObsService : IVideoStreamService, IDisposable
   public async Task GoLiveStreamAsync(int broadcastId, CancellationToken cancellationToken)
   {
     logger.LogInformation("Setting broadcast: {BroadcastId} as live!", broadcastId);
-    var tasks = StreamSources.Where(x => x.BroadcastId == broadcastId).Select(s => s.SetScene("live"));
+    var tasks = StreamSources.Where(x => x.BroadcastId == broadcastId).Select(s => s.SetScene(BroadcastStrings.BroadcastLiveScene));
 
     using var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
     cts.CancelAfter(TimeSpan.FromSeconds(10));
@@ -383,7 +384,7 @@ public class ObsService : IVideoStreamService, IDisposable
   /// The reference is swapped whole. New values apply to later starts and connects, not to sources
   /// already running.
   /// </summary>
-  private void OptionsChanged(ConnectionOptions options, string arg2)
+  private void OptionsChanged(ConnectionOptions options, string name)
   {
     this.options = options;
   }
