@@ -80,6 +80,8 @@ public class DeviceTests
         }
     }
 
+    private const string Serving = "Pipe server initiated and waiting for connection";
+
     private static async Task SeatOverThePipe(StandIn standIn, ObsInstalls obs, string folder)
     {
         await EditionTests.WaitForConnection(standIn);
@@ -89,11 +91,14 @@ public class DeviceTests
 
         // A command without its preset, microphone and broadcast moves nothing.
         Assert.Equal("200 OK: ACTIVATE", await Pipe("ACTIVATE"));
+        // The pipe has one instance, so the next client waits until the server has made its next.
+        await EditionTests.WaitForLog(folder, Serving, 2);
         Assert.Equal("200 OK: ACTIVATE 3 5 1001", await Pipe("ACTIVATE 3 5 1001"));
         await obs.WaitFor(0, s => (string?)s["scene"] == "speaker");
         Assert.Equal("speaker", (string?)obs.State(0)["scene"]);
         Assert.Equal("3", (string?)(await standIn.WaitFor("camera", r => r.Count == 1)).Single()!["data"]);
         Assert.Equal("5", (string?)(await standIn.WaitFor("microphone", r => r.Count == 1)).Single()!["data"]);
+        await EditionTests.WaitForLog(folder, Serving, 3);
         Assert.Equal("200 OK: DEACTIVATE 3 5 1001", await Pipe("DEACTIVATE 3 5 1001"));
         Assert.Equal("mute", (string?)(await standIn.WaitFor("microphone", r => r.Count == 2))[1]!["name"]);
 

@@ -150,11 +150,11 @@ public class EditionTests
         throw new TimeoutException("The backend did not connect to the hub.");
     }
 
-    internal static async Task WaitForLog(string folder, string text)
+    internal static async Task WaitForLog(string folder, string text, int times = 1)
     {
         for (var i = 0; i < 150; i++)
         {
-            if (File.ReadAllText(Path.Combine(folder, "out.log")).Contains(text))
+            if (File.ReadAllText(Path.Combine(folder, "out.log")).Split(text).Length > times)
             {
                 return;
             }
@@ -162,6 +162,6 @@ public class EditionTests
             await Task.Delay(200);
         }
 
-        throw new TimeoutException($"The backend did not log \"{text}\".");
+        throw new TimeoutException($"The backend did not log \"{text}\" {times} time(s).");
     }
 }
